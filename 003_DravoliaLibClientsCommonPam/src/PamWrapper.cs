@@ -1,0 +1,3 @@
+namespace Dravolia.LibClientsCommon.Pam;
+
+public partial class PamWrapper : IPamWrapper {}

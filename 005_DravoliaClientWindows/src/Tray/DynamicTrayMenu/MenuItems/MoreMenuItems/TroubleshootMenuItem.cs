@@ -1,0 +1,14 @@
+using Dravolia.Client.Windows.Properties;
+
+namespace Dravolia.Client.Windows.Tray.DynamicTrayMenu.MenuItems.MoreMenuItems
+{
+    public class TroubleshootMenuItem : BaseMenuItem
+    {
+        /// <summary>
+        /// No command is set here. This item only carries the Troubleshoot header.
+        /// </summary>
+        public TroubleshootMenuItem() : base("MenuItem-Troubleshoot", Resources.TrayMenu_Troubleshoot)
+        {
+        }
+    }
+}

@@ -1,0 +1,11 @@
+namespace Dravolia.Client.Common.Data
+{
+    /// <summary>
+    /// Whether an OAuth flow is a first login or a repeat authentication.
+    /// </summary>
+    public enum OauthType
+    {
+        Login,
+        ReAuth
+    }
+}

@@ -1,0 +1,13 @@
+namespace Dravolia.Client.Common.PipeService
+{
+	/// <summary>
+	/// Connection state as seen by the app; smaller than SdwanState.
+	/// </summary>
+	public enum ConnectionStatus
+	{
+		Offline,
+		Authenticating,
+		Online,
+		Error
+    }
+}
