@@ -6,7 +6,7 @@ namespace Dravolia.Client.Common.Data
     /// </summary>
     public enum NotificationType
     {
-        OutdatedVersion,
+        UpdateRequired,
         TunError,
     }
 }

@@ -5,7 +5,7 @@ namespace Dravolia.Client.Common.Data
     /// </summary>
     public enum OauthType
     {
-        Login,
-        ReAuth
+        Authorize,
+        ReAuthorize
     }
 }

@@ -5,10 +5,11 @@ namespace Dravolia.Client.Common.Data
     /// </summary>
     public enum SdwanState
     {
-        Uninitialized,
-        Offline,
+        Idle,
+        Connecting,
         Authenticating,
-        Online,
+        Ready,
+        Reconnecting,
         Error,
         UnrecoverableError,
     }

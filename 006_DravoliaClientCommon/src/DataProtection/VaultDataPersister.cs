@@ -47,7 +47,7 @@ namespace Dravolia.Client.Common.DataProtection
             foreach (var credential in FindAllByResource()) {
                 // Each credential gets its own retry executor: three tries starting at 50 ms; a
                 // failure is logged and the loop goes on to the rest.
-                var retryExecutor = new RetryExecutor(new RetryStrategy(retryCount: 3, initialDelay: TimeSpan.FromMilliseconds(50)));
+                var retryExecutor = new RetryExecutor(new RetryStrategy(3, TimeSpan.FromMilliseconds(50)));
                 if (!retryExecutor.SafeRetry(() => {
                     vault.Remove(credential);
                 })) {

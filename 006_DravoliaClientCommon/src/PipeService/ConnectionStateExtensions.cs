@@ -5,24 +5,23 @@ namespace Dravolia.Client.Common.PipeService
     public static class ConnectionStateExtensions
     {
         /// <summary>
-        /// Both Uninitialized and Offline map to Offline, and any unlisted state also falls back to
-        /// Offline.
+        /// Both Idle and Connecting map to Idle, and any unlisted state also falls back to Idle.
         /// </summary>
         public static ConnectionStatus ToConnectionStatus(this SdwanState state)
         {
-            var connectionStatus = ConnectionStatus.Offline;
+            var connectionStatus = ConnectionStatus.Idle;
 
             switch (state)
             {
-                case SdwanState.Uninitialized:
-                case SdwanState.Offline:
-                    connectionStatus = ConnectionStatus.Offline;
+                case SdwanState.Idle:
+                case SdwanState.Connecting:
+                    connectionStatus = ConnectionStatus.Idle;
                     break;
                 case SdwanState.Authenticating:
                     connectionStatus = ConnectionStatus.Authenticating;
                     break;
-                case SdwanState.Online:
-                    connectionStatus = ConnectionStatus.Online;
+                case SdwanState.Ready:
+                    connectionStatus = ConnectionStatus.Connected;
                     break;
                 case SdwanState.Error:
                     connectionStatus = ConnectionStatus.Error;

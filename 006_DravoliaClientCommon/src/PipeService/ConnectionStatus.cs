@@ -5,9 +5,9 @@ namespace Dravolia.Client.Common.PipeService
 	/// </summary>
 	public enum ConnectionStatus
 	{
-		Offline,
+		Idle,
 		Authenticating,
-		Online,
+		Connected,
 		Error
     }
 }

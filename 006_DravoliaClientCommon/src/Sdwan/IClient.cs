@@ -8,7 +8,7 @@ namespace Dravolia.Client.Common.Sdwan
     /// </summary>
     public interface IClient 
     {
-        int Run(Callbacks callbacks);
+        int Run(Common.Data.Callback.Callbacks callbacks);
         void Stop();
         /// <summary>
         /// Tells the client that the local network has changed.

@@ -9,6 +9,7 @@ using Newtonsoft.Json.Linq;
 using Dravolia.Client.Common.Infrastructure.Logs;
 using Dravolia.Client.Common.Infrastructure.Logs.NLog;
 using Dravolia.Client.Common.Sdwan.Data;
+using Dravolia.Client.Common.Windows.DeviceDetails;
 using Log = Dravolia.Client.Common.Infrastructure.Logs.Log;
 
 namespace Dravolia.Client.Common.Sdwan;
@@ -127,7 +128,7 @@ public class SdwanRunner
         this.client = client;
     }
 
-    public int Run(Callbacks callbacks)
+    public int Run(Common.Data.Callback.Callbacks callbacks)
     {
         lock (sync)
         {
@@ -135,14 +136,14 @@ public class SdwanRunner
         }
     }
 
-    public Task<int> RunAsync(Callbacks callbacks)
+    public Task<int> RunAsync(Common.Data.Callback.Callbacks callbacks)
     {
         lock (sync)
         {
             Log.Info("SdwanRunner Starting sdwan with callbacks");
             // The engine runs on a dedicated STA thread; the returned task completes when
             // client.Run returns.
-            sdwanTask = StartSTATask<Callbacks, int>(client.Run, callbacks);
+            sdwanTask = StartSTATask<Common.Data.Callback.Callbacks, int>(client.Run, callbacks);
             return sdwanTask;
         }
     }
@@ -165,6 +166,14 @@ public class SdwanRunner
             }
 
             Log.Info("SdwanRunner sdwan stopped");
+        }
+    }
+
+    public bool SetDeviceInfo(DeviceInfo deviceInfo)
+    {
+        lock (sync)
+        {
+            return client.SetDeviceInfo(deviceInfo);
         }
     }
 

@@ -1,9 +1,6 @@
 using System.Net.NetworkInformation;
 using Dravolia.Client.Common.ControllerNetwork;
 using Dravolia.Client.Common.Infrastructure.Logs;
-using Dravolia.Client.Common.Windows.NetworkAdapter;
-using Dravolia.Client.Common.Windows.SecurityCenter;
-using Dravolia.Client.Common.Windows.WindowsAccount;
 
 namespace Dravolia.Client.Common.Windows.DeviceDetails
 {
