@@ -48,7 +48,7 @@ namespace Dravolia.Client.Updater
         {
             // Leaves the UI thread so the waits and the installer run do not block the progress
             // window.
-            await ContextEx.SwitchToThreadPool(warnOnUi: false);
+            await ContextEx.SwitchToThreadPool(false);
             Log.Debug("UpdateFlow start");
 
             // Stays Failure unless every step completes, so the client is relaunched with the
@@ -180,7 +180,7 @@ namespace Dravolia.Client.Updater
 
             updateProgress.Report(ProgressStep.Download);
             var downloader = new InstallerDownloader(fileVerifier);
-            var success = await downloader.DownloadInstallerAsync(uri, destFilePath: this.installerPath);
+            var success = await downloader.DownloadInstallerAsync(uri, this.installerPath);
 
             if (!success) 
             {
