@@ -10,6 +10,10 @@ using Dravolia.Client.Common.Infrastructure.Logs;
 using Dravolia.Client.Common.Sdwan;
 using Dravolia.Client.Common.Settings;
 using Dravolia.Client.Shared;
+using LogDelegate = Dravolia.Client.Common.Data.Callback.LogDelegate;
+using NotifyDelegate = Dravolia.Client.Common.Data.Callback.NotifyDelegate;
+using SDUpdateDelegate = Dravolia.Client.Common.Data.Callback.SDUpdateDelegate;
+using StateChangeDelegate = Dravolia.Client.Common.Data.Callback.StateChangeDelegate;
 
 namespace CydaVio;
 

@@ -11,6 +11,14 @@ using Dravolia.Client.WinService.DeviceInformation;
 using System;
 using System.Threading.Tasks;
 using Dravolia.Client.Common.Data;
+using Callbacks = Dravolia.Client.Common.Data.Callback.Callbacks;
+using ConfigData = Dravolia.Client.Common.Data.Config.ConfigData;
+using OauthArgs = Dravolia.Client.Common.Data.Callback.OauthArgs;
+using LogDelegate = Dravolia.Client.Common.Data.Callback.LogDelegate;
+using NotifyDelegate = Dravolia.Client.Common.Data.Callback.NotifyDelegate;
+using SDUpdateDelegate = Dravolia.Client.Common.Data.Callback.SDUpdateDelegate;
+using SdwanLogLevel = Dravolia.Client.Common.Data.Config.SdwanLogLevel;
+using StateChangeDelegate = Dravolia.Client.Common.Data.Callback.StateChangeDelegate;
 
 namespace Dravolia.Client.WinService.Connection
 {
