@@ -23,6 +23,7 @@ using Dravolia.Client.Windows.Onboarding;
 using Dravolia.Client.Windows.Settings;
 using Dravolia.Client.Windows.Tray;
 using Dravolia.Client.Windows.Update;
+using Dravolia.Client.Windows.ViewModel;
 
 namespace Dravolia.Client.Windows
 {
@@ -61,6 +62,7 @@ namespace Dravolia.Client.Windows
             if ((StartupOptions?.UserLogin ?? false) == true && !UserSettings.Default.StartAtLogin)
             {
                 Log.Info("Start at login is disabled for the current user. Closing the app.");
+                Shutdown();
                 return;
             }
 
@@ -69,6 +71,7 @@ namespace Dravolia.Client.Windows
                 new AfterUpdateAction().Handle(StartupOptions);
             }
 
+            Resources["Locator"] = new DravoliaServiceLocator();
             MagicLinkExecutor.Listen();
 
             DispatcherHelper.Initialize();

@@ -19,7 +19,7 @@ namespace Dravolia.Client.Windows.Converters
             var updateState = (UpdateState) values[0]; 
             // With no update running, the text depends on the action. Any action other than
             // Optional or Mandatory keeps the optional-update text.
-            if(updateState == UpdateState.None)
+            if(updateState == UpdateState.ReadyToUpdate)
             {
                 var action = (UpdateAction)values[1];
 

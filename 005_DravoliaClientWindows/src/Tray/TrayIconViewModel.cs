@@ -118,7 +118,7 @@ namespace Dravolia.Client.Windows.Tray
         /// </summary>
         private async void OnBrowserAuthStarted(object sender, OauthEventArgs e)
         {
-            if (e.OauthType == Dravolia.Client.Common.Data.OauthType.Connection)
+            if (e.OauthType == Dravolia.Client.Common.Data.OauthType.Authorize)
             {
                 // The connecting animation keeps running for two seconds while the browser opens,
                 // then shows the disconnected icon until sign-in finishes.
@@ -136,7 +136,7 @@ namespace Dravolia.Client.Windows.Tray
         {
             // A connection sign-in recomputes everything from the current state, which also
             // restarts or stops the animation.
-            if (e.OauthType == Dravolia.Client.Common.Data.OauthType.Connection)
+            if (e.OauthType == Dravolia.Client.Common.Data.OauthType.Authorize)
             {
                 OnStateChanged(connectionManager.State);
             }

@@ -56,7 +56,7 @@ namespace Dravolia.Client.Windows.Update
         private async Task StartUpdateInternal()
         {
             // Leaves the UI thread for the file copy and network call.
-            await ContextEx.SwitchToThreadPool(capturingContext: false);
+            await ContextEx.SwitchToThreadPool(false);
 
             if (!Directory.Exists(UpdaterPathHelper.UpdaterSourceFolder))
             {

@@ -10,6 +10,7 @@ using Dravolia.Client.Common.Infrastructure.UriLauncher;
 using Dravolia.Client.Common.Windows;
 using Dravolia.Client.Common.Windows.SystemInfo;
 using Dravolia.Client.Common.FileVerification;
+using Dravolia.Client.Common.ControllerNetwork.Validators;
 using Dravolia.Client.Windows.Connection;
 using Dravolia.Client.Windows.Connection.PreconnectionChecks;
 using Dravolia.Client.Windows.Connection.Service;
@@ -130,6 +131,7 @@ namespace Dravolia.Client.Windows.ViewModel
             SimpleIoc.Default.Register<ServiceReconnectionListener>(true);
 
             SimpleIoc.Default.Register<UrlLauncher>();
+            SimpleIoc.Default.Register<IControllerServerValidator>(() => new ControllerServerValidator());
 
             SimpleIoc.Default.Register<ConnectionModel>();
             SimpleIoc.Default.Register<ITrayConnectionRunner, TrayConnectionRunner>();

@@ -99,7 +99,7 @@ namespace Dravolia.Client.Windows.Connection.PreconnectionChecks
 
             switch (fault.PreconnectionCheck)
             {
-                case Common.PreconnectionChecks.PreconnectionCheckType.AnotherVpnMirror:
+                case Common.PreconnectionChecks.PreconnectionCheckType.AnotherVpnIsRunning:
                     SentryClient.Current.SendMessageWithTag("Another VPN detected.", 
                         ("vpn_name", fault.Details), Sentry.SentryLevel.Info);
                     // Tray notifications are UI objects, and this code may run on a worker thread,
@@ -110,7 +110,7 @@ namespace Dravolia.Client.Windows.Connection.PreconnectionChecks
                     });
                     return new PreconnectionCheckResult(false, "Another VPN detected.");
 
-                case Common.PreconnectionChecks.PreconnectionCheckType.NetworkResolve:
+                case Common.PreconnectionChecks.PreconnectionCheckType.NetworkValidation:
                     SentryClient.Current.SendMessageWithTag("Unable to resolve dravolia.", 
                         ("network", fault.Details), Sentry.SentryLevel.Info);
                     System.Windows.Application.Current.Dispatcher.Invoke(() =>

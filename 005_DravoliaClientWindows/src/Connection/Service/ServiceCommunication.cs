@@ -17,6 +17,8 @@ using Dravolia.Client.Windows.Connection.Service.Auth;
 using Dravolia.Client.Windows.Connection.Service.Data;
 using GalaSoft.MvvmLight.Ioc;
 using Dravolia.Client.Windows.Services;
+using FaultReason = Dravolia.Client.Windows.Connection.Service.Data.FaultReason;
+using OauthArgs = Dravolia.Client.Common.Data.Callback.OauthArgs;
 
 namespace Dravolia.Client.Windows.Connection.Service
 {
@@ -83,13 +85,13 @@ namespace Dravolia.Client.Windows.Connection.Service
                 catch (FaultException<Common.PipeService.Contracts.ConnectionFaults.ConnectionConfigValidationFault> e)
                 {
                     Log.Error(e, $"Connection failed.");
-                    SimpleIoc.Default.GetInstance<ErrorService>().SetErrorStatus(setError: true, Properties.Resources.Error_CouldNotConnect);
+                    SimpleIoc.Default.GetInstance<ErrorService>().SetErrorStatus(error: true, Properties.Resources.Error_CouldNotConnect);
                     ConnectionStatusChanged?.Invoke(this, new ConnectionStatusChangedEventArgs(ConnectionStatus.Error));
                 }
                 catch (Exception e)
                 {
                     Log.Error(e, $"Connection failed.");
-                    SimpleIoc.Default.GetInstance<ErrorService>().SetErrorStatus(setError: true, Properties.Resources.Error_ConnectionFailed);
+                    SimpleIoc.Default.GetInstance<ErrorService>().SetErrorStatus(error: true, Properties.Resources.Error_ConnectionFailed);
                     ConnectionStatusChanged?.Invoke(this, new ConnectionStatusChangedEventArgs(ConnectionStatus.Error));
                 }
             });

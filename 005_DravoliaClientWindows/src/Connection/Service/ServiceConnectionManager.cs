@@ -12,6 +12,9 @@ using GalaSoft.MvvmLight.Ioc;
 using System.Collections.Generic;
 using System.Linq;
 using Dravolia.Client.Windows.Update;
+using Dravolia.Client.Common.Data.Callback;
+using UserInfo = Dravolia.Client.Common.Data.SD.UserInfo;
+using OauthArgs = Dravolia.Client.Common.Data.Callback.OauthArgs;
 
 namespace Dravolia.Client.Windows.Connection.Service
 {
@@ -208,7 +211,7 @@ namespace Dravolia.Client.Windows.Connection.Service
             // shown.
             if (state == ConnectionStatus.Error && State != VisualConnectivityStatus.Authenticating)
             {
-                SimpleIoc.Default.GetInstance<ErrorService>().SetErrorStatus(setError: true, Properties.Resources.Error_ConnectionFailed);
+                SimpleIoc.Default.GetInstance<ErrorService>().SetErrorStatus(error: true, Properties.Resources.Error_ConnectionFailed);
             }
             
             // A session that ends or fails drops its resources, so Resources returns null until

@@ -17,6 +17,7 @@ namespace Dravolia.Client.Windows.Infrastructure.CommandLine
         [Option("startup")]
         public bool UserLogin { get; set; } 
         
+        [Option("test-profiles")]
         public IEnumerable<string> TestProfiles { get; set; }
     }
 }

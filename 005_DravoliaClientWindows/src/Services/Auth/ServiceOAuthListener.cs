@@ -5,6 +5,7 @@ using Dravolia.Client.Common.Data.Callback;
 using Dravolia.Client.Common.Extensions;
 using Dravolia.Client.Common.Infrastructure.Logs;
 using Dravolia.Client.Windows.Connection;
+using OauthArgs = Dravolia.Client.Common.Data.Callback.OauthArgs;
 
 namespace Dravolia.Client.Windows.Services.Auth
 {
@@ -93,7 +94,7 @@ namespace Dravolia.Client.Windows.Services.Auth
         {
             // Also cleared when the connection turns on or fails, so a flow that never reports
             // finishing does not leave the flag set.
-            if (state == VisualConnectivityStatus.On || state == VisualConnectivityStatus.Error)
+            if (state == VisualConnectivityStatus.Online || state == VisualConnectivityStatus.Error)
             {
                 AuthInProgress = false;
             }

@@ -20,6 +20,7 @@ namespace Dravolia.Client.Windows.Tray.DynamicTrayMenu
         public BaseMenuItem(string automationId, string header = "")
         {
             AutomationId = automationId;
+            AutomationProperties.SetAutomationId(this, automationId);
             Header = header;
 
             InitializeComponent();

@@ -5,7 +5,6 @@ using System.Windows.Controls;
 using GalaSoft.MvvmLight;
 using GalaSoft.MvvmLight.Ioc;
 using ModernWpf;
-using Dravolia.Client.Common.Infrastructure.Configuration;
 using Dravolia.Client.Common.Infrastructure.Logs;
 using Dravolia.Client.Windows.Connection;
 using Dravolia.Client.Windows.Connection.Resources;
@@ -14,7 +13,6 @@ using Dravolia.Client.Windows.Services.Auth;
 using Dravolia.Client.Windows.Tray.DynamicTrayMenu.Builders;
 using Dravolia.Client.Windows.Tray.DynamicTrayMenu.MenuItems;
 using Dravolia.Client.Windows.Update;
-using Dravolia.Client.Windows.Users;
 using AppInfo = Dravolia.Client.Windows.Infrastructure.AppInfo;
 using Log = Dravolia.Client.Common.Infrastructure.Logs.Log;
 
@@ -91,7 +89,7 @@ namespace Dravolia.Client.Windows.Tray.DynamicTrayMenu
         {
             // Only elevated sign-in changes the menu; connection sign-ins come through state
             // changes instead.
-            if (e.OauthType == Dravolia.Client.Common.Data.OauthType.Elevated)
+            if (e.OauthType == Dravolia.Client.Common.Data.OauthType.ReAuthorize)
             {
                 UpdateItems();
             }
@@ -99,7 +97,7 @@ namespace Dravolia.Client.Windows.Tray.DynamicTrayMenu
 
         private void OnBrowserAuthStarted(object sender, OauthEventArgs e)
         {
-            if (e.OauthType == Dravolia.Client.Common.Data.OauthType.Elevated)
+            if (e.OauthType == Dravolia.Client.Common.Data.OauthType.ReAuthorize)
             {
                 UpdateItems();
             }

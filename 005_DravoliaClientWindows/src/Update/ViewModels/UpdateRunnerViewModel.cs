@@ -67,7 +67,7 @@ namespace Dravolia.Client.Windows.Update.ViewModels
 
                 // Reached only when the updater was not launched or StartUpdate returned early; on
                 // success the app shuts down first.
-                State = UserSettings.Default.UpdateSettings.LastUpdateFailed ? UpdateState.RetryUpdate : UpdateState.Undefined;
+                State = UserSettings.Default.UpdateSettings.LastUpdateFailed ? UpdateState.RetryUpdate : UpdateState.ReadyToUpdate;
             }
         }
     }

@@ -24,7 +24,7 @@ namespace Dravolia.Client.Windows.Notifications.TrayBalloons.Update
         /// </summary>
         void OnSettingsChanged(object sender, PropertyChangedEventArgs e)
         {
-            if (e.PropertyName == nameof(UpdateSettings.LastUpdateFailed))
+            if (e.PropertyName == nameof(Settings.UpdateSettingsGroup.LastUpdateFailed))
             {
                 if (UserSettings.Default.UpdateSettings.LastUpdateFailed)
                 {

@@ -6,7 +6,7 @@ namespace Dravolia.Client.Windows.Tray.DynamicTrayMenu.MenuItems
 {
     public class QuitMenuItem : BaseMenuItem
     {
-        public QuitMenuItem() : base("MenuItem-Quit", Resources.TrayMenu_Quit)
+        public QuitMenuItem() : base("MenuItem-Quit", Properties.Resources.TrayMenu_Quit)
         {
             Command = new RelayCommand(QuitApp);
         }

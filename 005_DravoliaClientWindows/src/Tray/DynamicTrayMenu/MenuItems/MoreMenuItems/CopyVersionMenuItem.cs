@@ -8,7 +8,7 @@ namespace Dravolia.Client.Windows.Tray.DynamicTrayMenu.MenuItems.MoreMenuItems
 {
     public class CopyVersionMenuItem : BaseMenuItem
     {
-        public CopyVersionMenuItem() : base("MenuItem-Troubleshoot-Copy", Resources.TrayMenu_CopyVersionDetails)
+        public CopyVersionMenuItem() : base("MenuItem-Troubleshoot-Copy", Properties.Resources.TrayMenu_CopyVersionDetails)
         {
             Command = new RelayCommand(ClickHandle);
         }

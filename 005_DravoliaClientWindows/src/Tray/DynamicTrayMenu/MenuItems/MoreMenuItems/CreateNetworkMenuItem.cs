@@ -9,7 +9,7 @@ namespace Dravolia.Client.Windows.Tray.DynamicTrayMenu.MenuItems.MoreMenuItems
 {
     public class CreateNetworkMenuItem : BaseMenuItem
     {
-        public CreateNetworkMenuItem() : base("MenuItem-CreateNetwork", Resources.TrayMenu_CreateNewNetwork)
+        public CreateNetworkMenuItem() : base("MenuItem-CreateNetwork", Properties.Resources.TrayMenu_CreateNewNetwork)
         {
             Command = new RelayCommand(ClickHandle);
         }

@@ -8,7 +8,7 @@ namespace Dravolia.Client.Windows.Tray.DynamicTrayMenu.MenuItems.MoreMenuItems
 {
     public class DocumentationMenuItem : BaseMenuItem
     {
-        public DocumentationMenuItem() : base("MenuItem-About-Documentation", Resources.TrayMenu_Documentation)
+        public DocumentationMenuItem() : base("MenuItem-About-Documentation", Properties.Resources.TrayMenu_Documentation)
         {
             Command = new RelayCommand(ClickHandle);
         }

@@ -8,7 +8,7 @@ namespace Dravolia.Client.Windows.Tray.DynamicTrayMenu.MenuItems.MoreMenuItems
 {
     public class HowItWorksMenuItem : BaseMenuItem
     {
-        public HowItWorksMenuItem() : base("MenuItem-About-HowItWorks", Resources.TrayMenu_HowItWorks)
+        public HowItWorksMenuItem() : base("MenuItem-About-HowItWorks", Properties.Resources.TrayMenu_HowItWorks)
         {
             Command = new RelayCommand(ClickHandle);
         }

@@ -7,7 +7,7 @@ namespace Dravolia.Client.Windows.Tray.DynamicTrayMenu.MenuItems.MoreMenuItems
         /// <summary>
         /// No command is set, so clicking this item runs nothing itself.
         /// </summary>
-        public MoreMenuItem() : base("MenuItem-More", Resources.TrayMenu_More)
+        public MoreMenuItem() : base("MenuItem-More", Properties.Resources.TrayMenu_More)
         {
         }
     }

@@ -8,7 +8,7 @@ namespace Dravolia.Client.Windows.Tray.DynamicTrayMenu.MenuItems.MoreMenuItems
 {
     public class OpenSourceAttributionsMenuItem : BaseMenuItem
     {
-        public OpenSourceAttributionsMenuItem() : base("MenuItem-About-OpenSourceAttributions", Resources.TrayMenu_OpenSourceAttribution)
+        public OpenSourceAttributionsMenuItem() : base("MenuItem-About-OpenSourceAttributions", Properties.Resources.TrayMenu_OpenSourceAttribution)
         {
             Command = new RelayCommand(ClickHandle);
         }

@@ -8,7 +8,7 @@ namespace Dravolia.Client.Windows.Tray.DynamicTrayMenu.MenuItems.MoreMenuItems
 {
     public class PrivacyPolicyMenuItem : BaseMenuItem
     {
-        public PrivacyPolicyMenuItem() : base("MenuItem-About-PrivacyPolicy", Resources.TrayMenu_PrivacyPolicy)
+        public PrivacyPolicyMenuItem() : base("MenuItem-About-PrivacyPolicy", Properties.Resources.TrayMenu_PrivacyPolicy)
         {
             Command = new RelayCommand(ClickHandle);
         }

@@ -14,7 +14,7 @@ namespace Dravolia.Client.Windows.Tray.DynamicTrayMenu.MenuItems.MoreMenuItems
         private ICommand shareLogsCommand;
         private ISystemInfoController systemInfoController;
 
-        public ShareWithDevMenuItem() : base("MenuItem-Troubleshoot-ShareWithDev", Resources.TrayMenu_ShareWithDev)
+        public ShareWithDevMenuItem() : base("MenuItem-Troubleshoot-ShareWithDev", Properties.Resources.TrayMenu_ShareWithDev)
         {
             systemInfoController = SimpleIoc.Default.GetInstance<ISystemInfoController>();
             // The getter creates the command here, so Command and ShareLogsCommand are the same

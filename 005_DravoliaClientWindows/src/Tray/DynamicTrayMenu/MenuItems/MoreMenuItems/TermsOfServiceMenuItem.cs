@@ -8,7 +8,7 @@ namespace Dravolia.Client.Windows.Tray.DynamicTrayMenu.MenuItems.MoreMenuItems
 {
     public class TermsOfServiceMenuItem : BaseMenuItem
     {
-        public TermsOfServiceMenuItem() : base("MenuItem-About-TermsOfService", Resources.TrayMenu_TermsOfService)
+        public TermsOfServiceMenuItem() : base("MenuItem-About-TermsOfService", Properties.Resources.TrayMenu_TermsOfService)
         {
             Command = new RelayCommand(ClickHandle);
         }

@@ -7,7 +7,7 @@ namespace Dravolia.Client.Windows.Tray.DynamicTrayMenu.MenuItems.MoreMenuItems
         /// <summary>
         /// No command is set here. This item only carries the Troubleshoot header.
         /// </summary>
-        public TroubleshootMenuItem() : base("MenuItem-Troubleshoot", Resources.TrayMenu_Troubleshoot)
+        public TroubleshootMenuItem() : base("MenuItem-Troubleshoot", Properties.Resources.TrayMenu_Troubleshoot)
         {
         }
     }

@@ -7,7 +7,7 @@ namespace Dravolia.Client.Windows.Tray.DynamicTrayMenu.MenuItems.ResourceMenuIte
     {
         public ResourcesCountMenuItem(int resourcesCount) : base("MenuItem-Resources-Count", string.Empty)
         {
-            Header = Resources.TrayMenu_ResourcesCount.ToQuantity(resourcesCount);
+            Header = Properties.Resources.TrayMenu_ResourcesCount.ToQuantity(resourcesCount);
             IsEnabled = false;
         }
     }

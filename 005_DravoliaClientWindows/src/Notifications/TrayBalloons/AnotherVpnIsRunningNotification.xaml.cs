@@ -1,0 +1,13 @@
+namespace Dravolia.Client.Windows.Notifications.TrayBalloons
+{
+    /// <summary>
+    /// Interaction logic for AnotherVpnIsRunningNotification.xaml
+    /// </summary>
+    public partial class AnotherVpnIsRunningNotification : CustomNotificationBase
+    {
+        public AnotherVpnIsRunningNotification()
+        {
+            InitializeComponent();
+        }
+    }
+}
