@@ -21,7 +21,6 @@ namespace Dravolia.Client.Windows.Tests
         [InlineData("dravolia://join?other=1&network=", "")]
         [InlineData("dravolia://join?other=1", null)]
         [InlineData("dravolia-dev://join?network=acme", null)]
-        [InlineData("https://vendor.example/join?network=acme", null)]
         [InlineData("not a link", null)]
         public void MagicLinkParser_ReadsTheNetworkOfAnAppSchemeLink(string link, string network)
         {

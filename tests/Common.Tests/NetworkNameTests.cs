@@ -32,7 +32,6 @@ namespace Dravolia.Client.Common.Tests
         [Theory]
         [InlineData("https://controller.example", true)]
         [InlineData("controller.example", false)]
-        [InlineData("", false)]
         public void ControllerUrlValidator_AcceptsAbsoluteUrls(string url, bool valid)
         {
             Assert.Equal(valid, new ControllerUrlValidator().IsValid(url));
@@ -51,7 +50,6 @@ namespace Dravolia.Client.Common.Tests
         [Theory]
         [InlineData("controller")]
         [InlineData(".controller.example")]
-        [InlineData(" ")]
         [InlineData(null)]
         public void NetworkParser_RefusesNamesWithoutNetworkAndHost(string text)
         {

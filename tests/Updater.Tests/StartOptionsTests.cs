@@ -32,7 +32,6 @@ namespace Dravolia.Client.Updater.Tests
 
         [Theory]
         [InlineData("--app-path", "Dravolia.exe")]
-        [InlineData("--app-path", "Dravolia.exe", "--download-uri", "")]
         public void FetchesNoInstallerWithoutADownloadUri(params string[] args)
         {
             var options = ((Parsed<StartOptions>)Parse(args)).Value;

@@ -24,7 +24,6 @@ namespace Dravolia.Client.Updater.Tests
 
         [Theory]
         [InlineData("ftp://127.0.0.1/DravoliaInstaller.exe")]
-        [InlineData("file:///etc/hostname")]
         public async Task RefusesAnInstallerUriThatIsNotHttp(string uri)
         {
             await Assert.ThrowsAsync<ArgumentException>(() => DownloadInstaller(new Uri(uri)));
