@@ -27,7 +27,6 @@ namespace Dravolia.Client.Windows.Tests
         [InlineData("{}", UpdateAction.None, null)]
         public async Task UpdateService_SavesTheControllersUpdateActionOncePerDay(string versions, UpdateAction action, string download)
         {
-            UserSettings.Default.IsOnboardingCompleted = true;
             UserSettings.Default.ControllerUrl = "https://vendor.example";
             UserSettings.Default.Tenant = "acme";
             var paths = new List<string>();
@@ -36,9 +35,12 @@ namespace Dravolia.Client.Windows.Tests
             using var server = new LoopbackHttpServer(path => { paths.Add(path); return (200, versions); });
             UpdateActionEventArgs changed = null;
 
+            // Before onboarding the constructor's check is skipped; the checks below are awaited, or
+            // end with UpdateActionChanged after their save, so that no save outlives the test.
             using var service = new UpdateService(new VersionChecker(ToLoopback(server, hosts)), recorder, recorder);
             service.UpdateActionChanged += (s, e) => changed = e;
-            await WaitFor(() => UserSettings.Default.UpdateSettings.UpdateAction == action && server.Requests == 1 && recorder.Calls.Count == (download == null ? 0 : 1));
+            UserSettings.Default.IsOnboardingCompleted = true;
+            await service.CheckUpdatesAsync();
 
             Assert.Equal("acme.vendor.example", hosts[0]);
             Assert.Equal("/api/versions/windows?app_version=" + typeof(UpdateService).Assembly.GetName().Version, paths[0]);
@@ -53,8 +55,9 @@ namespace Dravolia.Client.Windows.Tests
             Assert.Equal(1, server.Requests);
             lastCheck.SetValue(service, DateTime.Now.AddDays(-2));
             UserSettings.Default.UpdateSettings.UpdateAction = action == UpdateAction.None ? UpdateAction.Optional : UpdateAction.None;
+            changed = null;
             tick.Invoke(service, new object[] { null });
-            await WaitFor(() => server.Requests == 2 && changed != null);
+            await WaitFor(() => server.Requests == 2 && changed != null && recorder.Calls.Count == (download == null ? 0 : 2));
             Assert.Equal(action, changed.UpdateAction);
         }
 

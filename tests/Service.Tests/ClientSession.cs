@@ -42,7 +42,9 @@ namespace Dravolia.Client.WinService.Tests
 
         public ConcurrentQueue<string> Calls { get; } = new ConcurrentQueue<string>();
 
-        public bool WaitFor(ConnectionStatus state) => System.Threading.SpinWait.SpinUntil(() => Service.State() == state, 10000);
+        /// <summary>The state is set before its callback is sent, so both are waited for.</summary>
+        public bool WaitFor(ConnectionStatus state) =>
+            System.Threading.SpinWait.SpinUntil(() => Service.State() == state && Calls.Contains($"State {state}"), 10000);
 
         public void Dispose()
         {
