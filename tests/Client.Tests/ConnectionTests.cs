@@ -10,6 +10,8 @@ using Dravolia.Client.Common.PipeService;
 using Dravolia.Client.Common.PipeService.Contracts;
 using Dravolia.Client.Windows.Connection;
 using Dravolia.Client.Windows.Connection.Service;
+using Dravolia.Client.Windows.Extensions;
+using Dravolia.Client.Windows.Infrastructure;
 using Dravolia.Client.Windows.Onboarding;
 using Dravolia.Client.Windows.Services;
 using Dravolia.Client.Windows.Services.Auth;
@@ -121,6 +123,19 @@ namespace Dravolia.Client.Windows.Tests
 
             manager.Finish(new OauthFinishedArgs(OauthType.Authorize, 7, "access denied"));
             Assert.Equal(Resources.JoinNetwork_SignInError, viewModel.ErrorMessage);
+        }
+
+        [Fact]
+        public void JoinNetworkWindow_ShowsTheNetworkAMagicLinkSavesWhileItIsOpen()
+        {
+            SimpleIoc.Default.Register<IConnectionManager>(() => new FakeConnectionManager());
+            var viewModel = new JoinNetworkViewModel(new Recorder(), null, new UrlLauncher());
+
+            // What MagicLinkServiceContract.ChangeSettings does before it shows the open window.
+            AppInfo.ResetApp();
+            UserSettings.Default.SaveValidNetwork("acme");
+
+            Assert.Equal("acme", viewModel.NetworkName);
         }
     }
 }

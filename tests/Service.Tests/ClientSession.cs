@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Concurrent;
+using System.Configuration;
 using System.Linq;
 using System.ServiceModel;
 using System.ServiceModel.Channels;
@@ -15,18 +16,22 @@ using Dravolia.Client.WinService.Connection;
 namespace Dravolia.Client.WinService.Tests
 {
     /// <summary>
-    /// A client's session with the service as Locator wires it: under Mono an OperationContext's
-    /// channel is also its callback channel, so this records every callback the client gets.
+    /// A client's session with the service as Locator wires it, from reset user settings: under Mono
+    /// an OperationContext's channel is also its callback channel, so this records every callback the
+    /// client gets.
     /// </summary>
     public sealed class ClientSession : CommunicationObject, IContextChannel, ICallbackService, IDisposable
     {
         static ClientSession()
         {
             AppPaths.Init("dev");
+            // Mono's Reset resets only the values already read, so the stored ones are read first.
+            _ = Settings["Tenant"];
         }
 
         public ClientSession()
         {
+            Settings.Reset();
             DataProtectionService.SetInstance(new EncryptedDataProtection("tests", new MemoryDataPersister()));
             Locator.Configure();
             OperationContext.Current = new OperationContext(this);
@@ -35,6 +40,10 @@ namespace Dravolia.Client.WinService.Tests
             Xunit.Assert.Throws<NullReferenceException>(() => Locator.Container.Resolve<IClientContext>().HandleSession(OperationContext.Current));
             Service = new ConnectionService();
         }
+
+        /// <summary>The service's UserSettings, which it keeps internal.</summary>
+        private static ApplicationSettingsBase Settings =>
+            (ApplicationSettingsBase)typeof(ConnectionService).Assembly.GetType("Dravolia.Client.WinService.UserSettings").GetProperty("Default").GetValue(null);
 
         public ConnectionService Service { get; }
 

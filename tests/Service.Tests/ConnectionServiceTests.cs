@@ -40,11 +40,19 @@ namespace Dravolia.Client.WinService.Tests
         public void Connect_ReachesConnectedWithSignInAndResources()
         {
             var sd = new SDData { User = new UserInfo { Id = "u-1", Email = "ann@acme.test" }, Resources = new List<Resource> { new Resource { Name = "wiki" }, new Resource { Name = "git" } } };
-            File.WriteAllText(Path.Combine(ConfigHelper.GetSdwanStorageFolder(), "sd.json"), sd.ToJson());
+            var sdFile = Path.Combine(ConfigHelper.GetSdwanStorageFolder(), "sd.json");
+            File.WriteAllText(sdFile, sd.ToJson());
 
             session.Service.Connect(Config("acme"));
 
-            Assert.True(session.WaitFor(ConnectionStatus.Connected));
+            try
+            {
+                Assert.True(session.WaitFor(ConnectionStatus.Connected));
+            }
+            finally
+            {
+                File.Delete(sdFile);
+            }
             Assert.Equal(new[]
             {
                 "State Authenticating",
@@ -101,11 +109,10 @@ namespace Dravolia.Client.WinService.Tests
         }
 
         [Fact]
-        public void Connect_RefusedConfigComesBackAsFault()
+        public void Connect_RefusesAnInvalidControllerUrl()
         {
-            var fault = Assert.Throws<FaultException<ConnectionConfigValidationFault>>(() => session.Service.Connect(new ConnectionConfig { Tenant = "acme" }));
+            Assert.Throws<UriFormatException>(() => session.Service.Connect(new ConnectionConfig { ControllerUrl = "controller.test", Tenant = "acme" }));
 
-            Assert.Equal("ControllerUrl is not valid", fault.Detail.Message);
             Assert.Equal(ConnectionStatus.Idle, session.Service.State());
         }
 

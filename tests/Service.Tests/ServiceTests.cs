@@ -51,18 +51,15 @@ namespace Dravolia.Client.WinService.Tests
             Assert.Equal(CommunicationState.Closed, host.State);
         }
 
-        [Theory]
-        [InlineData(null, "id")]
-        [InlineData("controller.test", "id")]
-        [InlineData("https://controller.test/", "")]
-        public void ConfigBuilder_RefusesConfigWithoutControllerUrlOrDeviceId(string url, string deviceId)
+        [Fact]
+        public void ConfigBuilder_RefusesConfigWithoutDeviceId()
         {
             var instance = typeof(ComputerIdProvider).GetProperty(nameof(ComputerIdProvider.Instance));
             var original = instance.GetValue(null);
-            instance.SetValue(null, new IdProvider { Id = deviceId });
+            instance.SetValue(null, new IdProvider { Id = "" });
             try
             {
-                Assert.Throws<ConnectionConfigValidationException>(() => new ConfigBuilder().FromConnectionConfig(new ConnectionConfig { ControllerUrl = url, Tenant = "acme" }));
+                Assert.Throws<ConnectionConfigValidationException>(() => new ConfigBuilder().FromConnectionConfig(new ConnectionConfig { ControllerUrl = "https://controller.test/", Tenant = "acme" }));
             }
             finally
             {

@@ -1,3 +1,4 @@
+using System.ComponentModel;
 using System.Threading.Tasks;
 using System.Windows;
 using System.Windows.Input;
@@ -38,6 +39,8 @@ namespace Dravolia.Client.Windows.Onboarding
 
             ConnectionManager.OAuthFinished += OnOAuthFinished;
             ConnectionManager.StateChanged += OnStateChanged;
+            // A magic link saves its network while this window may already be open.
+            UserSettings.Default.PropertyChanged += OnSettingChanged;
         }
 
         /// <summary>
@@ -89,6 +92,14 @@ namespace Dravolia.Client.Windows.Onboarding
             if (args.OauthType == OauthType.Authorize && args.HasError)
             {
                 ErrorMessage = Resources.JoinNetwork_SignInError;
+            }
+        }
+
+        private void OnSettingChanged(object sender, PropertyChangedEventArgs e)
+        {
+            if (e.PropertyName == nameof(UserSettings.Tenant))
+            {
+                NetworkName = UserSettings.Default.Tenant;
             }
         }
 

@@ -32,7 +32,7 @@ namespace Dravolia.Client.WinService.Connection
             );
         }
         /// <summary>
-        /// Throws ConnectionConfigValidationException when controllerUri is null, empty or not absolute.
+        /// Throws when controllerUri is null, empty or not absolute, because new Uri rejects it.
         /// The default ControllerUri is empty, so Build throws until a URI has been saved.
         /// </summary>
         private ConfigData BuildInternal(string controllerUri, string tenant, string redirectUrl, bool debugLogsEnabled)
@@ -42,7 +42,7 @@ namespace Dravolia.Client.WinService.Connection
                 Controller = new ControllerData()
                 {
                     Mode = "client",
-                    Url = Uri.TryCreate(controllerUri, UriKind.Absolute, out var url) ? url : throw new ConnectionConfigValidationException("ControllerUrl is not valid"),
+                    Url = new Uri(controllerUri),
                     AppVersion = ServiceData.Version,
                     Auth = new AuthData()
                     {

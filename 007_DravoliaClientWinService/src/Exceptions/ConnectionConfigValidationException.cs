@@ -3,7 +3,7 @@ using System;
 namespace Dravolia.Client.WinService.Exceptions
 {
     /// <summary>
-    /// Thrown by ConfigBuilder when the built configuration has no absolute controller URL or no device id.
+    /// Thrown by ConfigBuilder when the built configuration has no device id.
     /// </summary>
     public class ConnectionConfigValidationException : Exception
     {

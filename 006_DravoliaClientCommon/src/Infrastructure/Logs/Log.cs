@@ -22,6 +22,7 @@ namespace Dravolia.Client.Common.Infrastructure.Logs
 
         public static void Error(Exception ex, string text, params object[] args) => Logger.Error(typeof(Log), ex, text, args);
         public static void Error(string text, params object[] args) => Logger.Error(typeof(Log), text, args);
+        public static void Error(string text, Exception ex) => Logger.Error(typeof(Log), ex, text);
 
         public static void Fatal(Exception ex, string text, params object[] args) => Logger.Fatal(typeof(Log), ex, text, args);
         public static void Fatal(string text, params object[] args) => Logger.Fatal(typeof(Log), text, args);

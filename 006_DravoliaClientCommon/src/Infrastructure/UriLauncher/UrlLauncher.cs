@@ -1,13 +1,10 @@
-using System;
 using System.Diagnostics;
-using System.Web;
 using Dravolia.Client.Common.Infrastructure.Logs;
 
 namespace Dravolia.Client.Common.Infrastructure.UriLauncher
 {
     /// <summary>
-    /// Opens links in the default browser. A source (the place in the app the link is opened
-    /// from) and an action are added to the link as its utm_source and utm_medium values.
+    /// Opens links in the default browser.
     /// </summary>
     public class UrlLauncher
     {
@@ -19,18 +16,7 @@ namespace Dravolia.Client.Common.Infrastructure.UriLauncher
                 return;
             }
 
-            if (source != null)
-            {
-                var builder = new UriBuilder(url);
-                var query = HttpUtility.ParseQueryString(builder.Query);
-                query["utm_source"] = source;
-                if (action != null)
-                    query["utm_medium"] = action;
-                builder.Query = query.ToString();
-                url = builder.Uri.ToString();
-            }
-
-            Log.Info($"Open in browser {url}");
+            Log.Info($"Open in browser {url} (source: {source}, action: {action})");
             Process.Start(url);
         }
 
