@@ -92,9 +92,9 @@ namespace Dravolia.Client.Windows
                 .WithParsed(options =>
                 {
                     parsedOptions = options;
-                    // Any successful parse is treated as an after-update start, so every launch
-                    // with parsable arguments runs AfterUpdateAction.
-                    parsedOptions.StartAfterUpdate = true;
+                    // Only the updater passes the status code, so only its launch is an after-update
+                    // start.
+                    parsedOptions.StartAfterUpdate = args.Any(arg => arg.StartsWith("--update-statuscode"));
                     Log.Info("Parsed " + parsedOptions?.ToJson());
                 })
                 .WithNotParsed(errors =>

@@ -16,6 +16,7 @@ namespace Dravolia.Client.Windows
 
         public TokenBrowserWindow()
         {
+            InitializeComponent();
         }
 
         public TokenBrowserWindow(CancellationToken token)

@@ -21,7 +21,7 @@ namespace Dravolia.Client.WinService
             NLogManager.Current.Init();
             NLogManager.Current.SetDebugMode(UserSettings.Default.DebugLogsEnabled);
             AppPaths.Init(ServiceData.Environment);
-            SentryClient.Current.Init(new ServiceSentryData(), UserSettings.Default.ShareCrashReportsEnabled);
+            Common.Infrastructure.Sentry.SentryClient.Current.Init(new ServiceSentryData(), UserSettings.Default.ShareCrashReportsEnabled);
             // If this handler fires before Locator.Configure, Container is null and the catch
             // below logs the failed disconnect.
             AppDomain.CurrentDomain.UnhandledException += CurrentDomain_UnhandledException;

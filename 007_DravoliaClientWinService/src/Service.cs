@@ -22,8 +22,8 @@ namespace Dravolia.Client.WinService
     public class Service : ServiceBase
     {
         /// <summary>
-        /// Set only when ParseCommandLine succeeds. StartServiceHost reads AllowedProcessPath from
-        /// it.
+        /// Set only when ParseCommandLine succeeds; otherwise it throws and the start fails.
+        /// StartServiceHost reads AllowedProcessPath from it.
         /// </summary>
         static StartOptions startOptions;
         ServiceHost host;
@@ -127,8 +127,8 @@ namespace Dravolia.Client.WinService
 
             // Stored under HKLM so clients in every user session read the same value. CreateSubKey
             // opens the key if it already exists.
-            Registry.LocalMachine.CreateSubKey(ServiceInfo.RegistryKey)
-                .SetValue(ServiceInfo.RegistryValueName, endpointUri.AbsoluteUri);
+            using var key = Registry.LocalMachine.CreateSubKey(ServiceInfo.RegistryKey);
+            key.SetValue(ServiceInfo.RegistryValueName, endpointUri.AbsoluteUri);
         }
 
         void ParseCommandLine()
@@ -146,6 +146,7 @@ namespace Dravolia.Client.WinService
                     // Distinct removes repeated error texts.
                     var str = string.Concat(errors.Select(error => $"{error}; ").Distinct());
                     Log.Error("WinService failed to parse StartOptions. " + str);
+                    throw new ArgumentException(str);
                 });
         }
 

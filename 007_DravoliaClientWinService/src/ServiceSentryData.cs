@@ -12,7 +12,7 @@ namespace Dravolia.Client.WinService
         /// </summary>
         public string Dsn => ConfigurationManager.AppSettings["SENTRY_DSN"];
 
-        public string UserIdTag => UserSettings.Default.UserInfo.Id;
+        public string UserIdTag => UserSettings.Default.UserInfo?.Id;
 
         public string TenantTag => UserSettings.Default.Tenant;
 

@@ -3,6 +3,7 @@ using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.ServiceProcess;
+using System.Threading;
 using System.Threading.Tasks;
 using Dravolia.Client.Common.FileVerification;
 using Dravolia.Client.Common.Infrastructure;
@@ -23,7 +24,7 @@ namespace Dravolia.Client.Updater
     internal class UpdateFlow
     {
         const string InstallerFileName = "DravoliaInstaller.exe";
-        const int WaitInstallerMilliseconds = 120 * 1000;
+        const int WaitInstallerMilliseconds = Timeout.Infinite;
         private readonly StartOptions updateParams;
         private readonly IProgress<ProgressStep> updateProgress;
         private readonly string installerPath;
@@ -222,7 +223,8 @@ namespace Dravolia.Client.Updater
             // before it is started.
             process.VerifyAndStart(this.fileVerifier);
             Log.Info("InstallNewVersion: Update is in progress. Waiting process exit...");
-            // Waits at most 120 seconds; ExitCode is read immediately afterward.
+            // Waits until the installer exits, however long it runs, since ExitCode can only be read
+            // then.
             await process.WaitForExitAsync(WaitInstallerMilliseconds);
 
             if (process.ExitCode != 0)

@@ -48,7 +48,7 @@ namespace Dravolia.Client.Updater
             // Places the window in the bottom-right corner of the work area, so it stays clear of
             // the taskbar.
             this.Left = workingArea.Right - this.Width - this.Margin.Right;
-            this.Top = workingArea.Bottom - this.Height - this.Margin.Top;
+            this.Top = workingArea.Bottom - this.Height - this.Margin.Bottom;
         }
     }
 }

@@ -64,6 +64,9 @@ namespace Dravolia.Client.Windows.Tests
             Assert.Equal("10.0.0.5", Assert.Single(manager.Resources).Address);
             Assert.Equal("db", Assert.Single(updated).Name);
             Assert.Equal("u1", UserSettings.Default.UserInfo.Id);
+            UserSettings.Default.UserInfo = null;
+            callback.SDChanged(new SDData { User = new UserInfo { Id = "u2" } });
+            Assert.Equal("u2", UserSettings.Default.UserInfo?.Id);
             var errors = SimpleIoc.Default.GetInstance<ErrorService>();
             Assert.False(errors.IsErrorStatus);
 

@@ -1,4 +1,6 @@
 using System;
+using System.Net.Http;
+using System.Threading;
 using System.Threading.Tasks;
 using Dravolia.Client.Common.ControllerNetwork;
 using Dravolia.Client.Common.ControllerNetwork.Validators;
@@ -26,7 +28,7 @@ namespace Dravolia.Client.Common.Tests
         }
 
         [Fact]
-        public async Task ReportsUnknownErrorWhenNoServerAnswers()
+        public async Task ReportsUnknownErrorWhenNoServerAnswersOrItAnswersTooLate()
         {
             var uri = new Uri($"http://127.0.0.1:{LoopbackHttpServer.FreePort()}/");
 
@@ -34,6 +36,13 @@ namespace Dravolia.Client.Common.Tests
 
             Assert.Equal(ValidationStatus.UnknownError, result.Status);
             Assert.NotNull(result.Exception);
+
+            using (var slow = new LoopbackHttpServer(p => { Thread.Sleep(1000); return (200, "{}"); }))
+            {
+                var late = await new ControllerServerValidator(new HttpClient { Timeout = TimeSpan.FromMilliseconds(200) }).ValidateAsync(slow.Uri);
+
+                Assert.Equal(ValidationStatus.UnknownError, late.Status);
+            }
         }
 
         [Fact]

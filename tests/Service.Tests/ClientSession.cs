@@ -42,7 +42,7 @@ namespace Dravolia.Client.WinService.Tests
         }
 
         /// <summary>The service's UserSettings, which it keeps internal.</summary>
-        private static ApplicationSettingsBase Settings =>
+        internal static ApplicationSettingsBase Settings =>
             (ApplicationSettingsBase)typeof(ConnectionService).Assembly.GetType("Dravolia.Client.WinService.UserSettings").GetProperty("Default").GetValue(null);
 
         public ConnectionService Service { get; }

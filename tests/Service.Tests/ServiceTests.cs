@@ -5,6 +5,7 @@ using System.Reflection;
 using System.ServiceModel;
 using System.ServiceModel.Channels;
 using Dravolia.Client.Common.Infrastructure.Auth;
+using Dravolia.Client.Common.Infrastructure.Sentry;
 using Dravolia.Client.Common.PipeService;
 using Dravolia.Client.Common.PipeService.Contracts;
 using Dravolia.Client.Common.Windows.DeviceDetails;
@@ -49,6 +50,19 @@ namespace Dravolia.Client.WinService.Tests
                 Registry.LocalMachine.OpenSubKey(ServiceInfo.RegistryKey).GetValue(ServiceInfo.RegistryValueName));
             service.RunStop();
             Assert.Equal(CommunicationState.Closed, host.State);
+        }
+
+        [Fact]
+        public void CrashReportTags_AreBuiltBeforeAnyUserIsSaved()
+        {
+            // An empty setting of this type reads as null on Windows (Mono makes an empty object).
+            ClientSession.Settings["UserInfo"] = null;
+            SentryClient.Current.Init(new ServiceSentryData(), true);
+
+            var report = (Sentry.SentryEvent)typeof(SentryClient).GetMethod("AddTags", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(SentryClient.Current, new object[] { new Sentry.SentryEvent() });
+
+            Assert.Equal("WinService", report.Tags["process"]);
+            Assert.False(report.Tags.ContainsKey("userId"));
         }
 
         [Fact]

@@ -101,17 +101,19 @@ public partial class SdwanWrapper : IClient
 		{
 			return null;
 		}
-		// The ANSI copy of the key is never freed in this method.
+		// The ANSI copy of the key is freed on every path out of this method.
 		sbyte* ptr = (sbyte*)(void*)Marshal.StringToHGlobalAnsi(propertyKey);
 		int num = Module1.sdwan_property_get_string(@base, ptr, null, 0);
 		if (num == 0)
 		{
+			Marshal.FreeHGlobal((IntPtr)ptr);
 			Log.Error("SDWAN property key {0} is missing", new object[1] { propertyKey });
 			GC.KeepAlive(this);
 			return null;
 		}
 		if (num < 0)
 		{
+			Marshal.FreeHGlobal((IntPtr)ptr);
 			Log.Error("Failed to read sdwan property {0} with error code", new object[2] { propertyKey, num });
 			GC.KeepAlive(this);
 			return null;
@@ -121,11 +123,13 @@ public partial class SdwanWrapper : IClient
 		sbyte* ptr2 = (sbyte*)Module1.fb((ulong)num);
 		if (Module1.sdwan_property_get_string(@base, ptr, ptr2, num) <= 0)
 		{
+			Marshal.FreeHGlobal((IntPtr)ptr);
+			Module1.fc(ptr2);
 			GC.KeepAlive(this);
 			return null;
 		}
+		Marshal.FreeHGlobal((IntPtr)ptr);
 		string result = Module1.ch(ptr2);
-		// The buffer is released only on success; the early return above skips fc.
 		Module1.fc(ptr2);
 		GC.KeepAlive(this);
 		return result;
@@ -137,6 +141,8 @@ public partial class SdwanWrapper : IClient
 		sbyte* ptr = (sbyte*)(void*)Marshal.StringToHGlobalAnsi(authFlowId);
 		sbyte* ptr2 = (sbyte*)(void*)Marshal.StringToHGlobalAnsi(resourceId);
 		int result = Module1.sdwan_start_auth(@base, ptr, ptr2);
+		Marshal.FreeHGlobal((IntPtr)ptr);
+		Marshal.FreeHGlobal((IntPtr)ptr2);
 		GC.KeepAlive(this);
 		return ((byte)((result == 0) ? 1u : 0u) & 1) != 0;
 	}
@@ -146,6 +152,7 @@ public partial class SdwanWrapper : IClient
 	{
 		sbyte* ptr = (sbyte*)(void*)Marshal.StringToHGlobalAnsi(resourceId);
 		int result = Module1.sdwan_resource_set_favorite(@base, ptr, isFavorite);
+		Marshal.FreeHGlobal((IntPtr)ptr);
 		GC.KeepAlive(this);
 		return ((byte)((result == 0) ? 1u : 0u) & 1) != 0;
 	}
@@ -168,6 +175,7 @@ public partial class SdwanWrapper : IClient
 		sbyte* ptr = (sbyte*)(void*)Marshal.StringToHGlobalAnsi(remoteNetworkId);
 		long durationSecs = (long)duration.TotalSeconds;
 		sdwan_full_tunnel_err_type val = Module1.sdwan_set_full_tunnel_mode(@base, ptr, isEnabled, durationSecs);
+		Marshal.FreeHGlobal((IntPtr)ptr);
 		GC.KeepAlive(this);
 		return (int)val;
 	}

@@ -30,10 +30,11 @@ namespace Dravolia.Client.Windows.AttachedProperties
         }
         private static void BindableDialogResultPropertyChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
         {
-            if (d is Window window)
+            if (d is Window window && e.NewValue is bool dialogResult)
             {
-                // Only works on a window shown with ShowDialog; other elements are ignored.
-                window.DialogResult = (bool)e.NewValue;
+                // Only works on a window shown with ShowDialog; other elements, and a result set
+                // back to null, are ignored.
+                window.DialogResult = dialogResult;
             }
         }
 

@@ -44,6 +44,10 @@ namespace Dravolia.Client.Windows.Infrastructure
                     key?.Close();
                 }
             }
+            else
+            {
+                key.Close();
+            }
         }
     }
 }

@@ -11,7 +11,7 @@ namespace Dravolia.Client.Windows.Infrastructure
     public class SentryData : ISentryData
     {
         public string Dsn => ConfigurationManager.AppSettings["SENTRY_DSN"];
-        public string UserIdTag => UserSettings.Default.UserInfo.Id;
+        public string UserIdTag => UserSettings.Default.UserInfo?.Id;
         public string TenantTag => UserSettings.Default.Tenant;
         /// <summary>
         /// Named TryGetId, so callers should expect this tag can be empty.

@@ -59,7 +59,7 @@ namespace Dravolia.Client.Windows.Services
 
         private SystemTheme GetThemeFromRegistry(string registryKey)
         {
-            var key = Registry.CurrentUser.OpenSubKey(ThemeRegPath);
+            using var key = Registry.CurrentUser.OpenSubKey(ThemeRegPath);
             // If the Personalize key is missing, the system theme is treated as dark.
             if (key == null)
             {

@@ -1,3 +1,4 @@
+using System;
 using System.Diagnostics;
 using System.IO;
 using System.Threading.Tasks;
@@ -29,8 +30,8 @@ namespace Dravolia.Client.Windows.Services
             var emailBody = $@"Client: Windows, {newLine}" +
                             $"OS Version: {Environment.OSVersion}, {newLine}" +
                             $"Version: {AppInfo.GetVersion()}, {newLine}" +
-                            $"Controller: {UserSettings.Default.ControllerUrl}, {newLine}" +
-                            $"Tenant: {UserSettings.Default.Tenant}, {newLine}" +
+                            $"Controller: {Uri.EscapeDataString(UserSettings.Default.ControllerUrl)}, {newLine}" +
+                            $"Tenant: {Uri.EscapeDataString(UserSettings.Default.Tenant)}, {newLine}" +
                             $"Device: {ComputerIdProvider.Instance.TryGetId()}, {newLine}" +
                             $"State: {connectionManager.State}";
 
@@ -38,7 +39,7 @@ namespace Dravolia.Client.Windows.Services
             // attach them by hand. The 300 ms pause spaces out the two launches.
             OpenLogsFolder();
             await Task.Delay(300);
-            Process.Start("mailto:" + emailReceiver + "?subject=" + emailSubject + "&body=" + emailBody);
+            Process.Start("mailto:" + emailReceiver + "?subject=" + Uri.EscapeDataString(emailSubject) + "&body=" + emailBody);
         }
 
         private void OpenLogsFolder()

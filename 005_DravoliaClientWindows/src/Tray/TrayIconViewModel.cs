@@ -54,10 +54,9 @@ namespace Dravolia.Client.Windows.Tray
             this.iconRetriever = iconRetriever;
             this.errorService = errorService;
 
-            // Set once before the theme is copied, so the first icon comes from whatever theme the
-            // retriever already holds until the next refresh.
-            TrayIconUri = GetIcon();
+            // The theme is copied first, so the first icon already follows the system theme.
             this.iconRetriever.IconTheme = themeListener.CurrentSystemTheme;
+            TrayIconUri = GetIcon();
 
             connectionManager.StateChanged += OnStateChanged;
             themeListener.SystemThemeChanged += OnSystemThemeChanged;
@@ -223,11 +222,11 @@ namespace Dravolia.Client.Windows.Tray
         }
 
         /// <summary>
-        /// Only unhooks events; the timer is left as it is, so an animation that is still running
-        /// keeps ticking.
+        /// Unhooks events and stops an animation that is still running.
         /// </summary>
         public void Dispose()
         {
+            StopAuthAnimation();
             connectionManager.StateChanged -= OnStateChanged;
             themeListener.SystemThemeChanged -= OnSystemThemeChanged;
             updateService.UpdateActionChanged -= OnUpdatesAvailable;

@@ -56,9 +56,9 @@ namespace Dravolia.Client.Windows.ViewModel
             this.NavigationUrl = uri.ToString();
 
             string callBackUrl = SimpleIoc.Default.GetInstance<IOAuthListener>().Url;
-            // This is a substring match against the listener's callback address, so any address
-            // that contains it, including one with a query appended, is treated as the callback.
-            if (uri.ToString().Contains(callBackUrl))
+            // Only an address whose scheme, host, port and path are the listener's callback address
+            // is treated as the callback; its query may carry anything.
+            if (string.Equals(uri.GetLeftPart(UriPartial.Path), new Uri(callBackUrl).GetLeftPart(UriPartial.Path), StringComparison.OrdinalIgnoreCase))
             {
                 // The token values come from the query string only; a fragment after '#' is not
                 // read here.

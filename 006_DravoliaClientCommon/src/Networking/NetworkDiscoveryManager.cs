@@ -92,9 +92,8 @@ namespace Dravolia.Client.Common.Networking
                 catch (Exception)
                 {
                     Log.Warning("Failed to handle Network Added event notification.");
-                    // Returning here raises no event at all, even for connections added to the map
+                    // NetworksAppeared is still raised below for the connections added to the map
                     // before the failure.
-                    return;
                 }
             }
 
@@ -177,7 +176,7 @@ namespace Dravolia.Client.Common.Networking
             }
 
             // Both flags false covers an updated known entry and also a connection that was not
-            // tracked. In the second case connectedNetwork may be null.
+            // tracked. In the second case connectedNetwork may be null, and nothing is raised.
             if (invokeNetworkAppeared || invokeNetworksDisappeared)
             {
                 var connectedNetworksChanged = ImmutableHashSet<ConnectedNetwork>.Empty.Add(connectedNetwork);
@@ -193,7 +192,7 @@ namespace Dravolia.Client.Common.Networking
                     NetworksDisappeared?.Invoke(this, connectedNetworksChanged);
                 }
             }
-            else
+            else if (connectedNetwork != null)
             {
                 Log.Debug($"Invoke NetworkConnectivityChanged {connectedNetwork.ToJson()}");
                 NetworkConnectivityChanged?.Invoke(this, connectedNetwork);

@@ -128,12 +128,13 @@ public class SdwanRunner
         this.client = client;
     }
 
+    /// <summary>
+    /// Runs as RunAsync does and waits for it, so the lock is not held while the engine runs and
+    /// Stop can signal it.
+    /// </summary>
     public int Run(Common.Data.Callback.Callbacks callbacks)
     {
-        lock (sync)
-        {
-            return client.Run(callbacks);
-        }
+        return RunAsync(callbacks).GetAwaiter().GetResult();
     }
 
     public Task<int> RunAsync(Common.Data.Callback.Callbacks callbacks)
@@ -194,8 +195,7 @@ public class SdwanRunner
     }
 
     /// <summary>
-    /// The task fails with the same exception, but the rethrow still ends the thread with an
-    /// unhandled exception.
+    /// The task fails with the engine's exception; the thread itself ends normally.
     /// </summary>
     private static Task<T> StartSTATask<TK, T>(Func<TK, T> func, TK a)
     {
@@ -209,7 +209,6 @@ public class SdwanRunner
             catch (Exception e)
             {
                 tcs.SetException(e);
-                throw;
             }
         });
         thread.SetApartmentState(ApartmentState.STA);

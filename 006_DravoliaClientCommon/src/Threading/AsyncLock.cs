@@ -51,7 +51,10 @@ namespace Dravolia.Client.Common.Threading
         /// <returns>A <see cref="Releaser" /> that leaves this <see cref="AsyncLock" /> when disposed.</returns>
         public Releaser Lock(TimeSpan timeout)
         {
-            semaphore.Wait(timeout);
+            if (!semaphore.Wait(timeout))
+            {
+                throw new TimeoutException();
+            }
             return new Releaser(@lock: this);
         }
 
@@ -62,7 +65,10 @@ namespace Dravolia.Client.Common.Threading
         /// <returns>A <see cref="Releaser" /> that leaves this <see cref="AsyncLock" /> when disposed.</returns>
         public Releaser Lock(TimeSpan timeout, CancellationToken token)
         {
-            semaphore.Wait(timeout, token);
+            if (!semaphore.Wait(timeout, token))
+            {
+                throw new TimeoutException();
+            }
             return new Releaser(@lock: this);
         }
 
@@ -106,17 +112,30 @@ namespace Dravolia.Client.Common.Threading
 
         private async ValueTask<Releaser> LockWaitingHelper(Task waitTask)
         {
-            // Fast path. When the semaphore was free, the wait task is already complete, so no
-            // thread switch is made.
-            if (waitTask.IsCompleted)
+            // Fast path. When the semaphore was free, the wait task has already run to completion,
+            // so no thread switch is made. A cancelled wait takes the path below and throws there.
+            if (waitTask.Status == TaskStatus.RanToCompletion)
             {
-                return new Releaser(@lock: this);
+                return Entered(waitTask);
             }
 
             // Moves off the caller's synchronization context before waiting, so completing the
             // wait doesn't post back to that context.
             await ContextEx.SwitchToThreadPool();
             await waitTask;
+
+            return Entered(waitTask);
+        }
+
+        /// <summary>
+        /// A timed wait that ran out yields false and took no slot, so no Releaser is handed out.
+        /// </summary>
+        private Releaser Entered(Task waitTask)
+        {
+            if (waitTask is Task<bool> { Result: false })
+            {
+                throw new TimeoutException();
+            }
 
             return new Releaser(@lock: this);
         }

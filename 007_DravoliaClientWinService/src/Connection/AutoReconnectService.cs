@@ -36,14 +36,14 @@ namespace Dravolia.Client.WinService.Connection
                 return Task.CompletedTask;
             }
 
-            networkChangeManager = new NetworkDiscoveryManager();
+            var manager = networkChangeManager = new NetworkDiscoveryManager();
             networkChangeManager.NetworksAppeared += OnAppeared;
             
             // The handler is attached before Initialize, so events raised while initialising are
-            // handled.
+            // handled. The task initialises this call's manager, even if Stop has cleared the field.
             return Task.Run(() =>
             {
-                networkChangeManager.Initialize();
+                manager.Initialize();
                 Log.Debug("AutoReconnectService Start listening network");
             });
         }

@@ -24,9 +24,8 @@ namespace Dravolia.Client.Windows.Connection.Service
         {
             // Throws if the registry key is missing. Returns null if the value is absent or not a
             // string.
-            string netPipeEndpointAddress = Registry.LocalMachine
-                .OpenSubKey(Common.PipeService.ServiceInfo.RegistryKey, false)
-                .GetValue(ServiceInfo.RegistryValueName) as string;
+            using var key = Registry.LocalMachine.OpenSubKey(Common.PipeService.ServiceInfo.RegistryKey, false);
+            string netPipeEndpointAddress = key.GetValue(ServiceInfo.RegistryValueName) as string;
 
             return netPipeEndpointAddress;
         }
@@ -130,9 +129,8 @@ namespace Dravolia.Client.Windows.Connection.Service
 
         private void UpdateUserInfo(UserInfo sdUserInfo)
         {
-           // Saves only when stored info exists and differs. When no UserInfo is stored yet,
-           // nothing is saved.
-           if(!UserSettings.Default.UserInfo?.Equals(sdUserInfo) == true)
+           // Saves when no UserInfo is stored yet or the stored one differs.
+           if(UserSettings.Default.UserInfo?.Equals(sdUserInfo) != true)
            {
                 UserSettings.Default.UserInfo = sdUserInfo;
                 UserSettings.Default.Save();

@@ -69,6 +69,10 @@ namespace Dravolia.Client.Windows.Services.Auth
             {
                 Log.Info("OnTokenRequired authorization was canceled");
             }
+            catch (Exception ex)
+            {
+                Log.Error(ex, "OnTokenRequired authorization failed");
+            }
 
             // After cancellation the response is still set, with null Response and Error, so the
             // caller can tell nothing came back.

@@ -54,11 +54,11 @@ namespace Dravolia.Client.Common.ControllerNetwork.Validators
                 // ValidationPath starts with "/", so it replaces any path on the controller URI;
                 // only scheme, host and port are kept.
                 var validationUri = new Uri(controllerUri, ValidationPath);
-                var responseMessage = await this.httpClient.GetAsync(validationUri);
+                using var responseMessage = await this.httpClient.GetAsync(validationUri);
 
                 return new ServerValidationResult(GetValidationStatus(responseMessage.StatusCode), null);
             } 
-            catch (HttpRequestException ex)
+            catch (Exception ex) when (ex is HttpRequestException || ex is TaskCanceledException)
             {
                 Log.Error(ex, "Failed to validate controller url");
                 return new ServerValidationResult(ValidationStatus.UnknownError, ex);

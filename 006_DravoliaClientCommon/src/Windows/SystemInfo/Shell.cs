@@ -19,7 +19,8 @@ namespace Dravolia.Client.Common.Windows.SystemInfo
                 UseShellExecute = false,
                 CreateNoWindow = true,
             };
-            Process.Start(startInfo).WaitForExit(MaxTimeout);
+            using var process = Process.Start(startInfo);
+            process.WaitForExit(MaxTimeout);
         }
     }
 }

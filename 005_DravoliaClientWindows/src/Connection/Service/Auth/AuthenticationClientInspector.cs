@@ -33,7 +33,7 @@ namespace Dravolia.Client.Windows.Connection.Service.Auth
 
         private static string GenerateToken()
         {
-            Process currentProcess = Process.GetCurrentProcess();
+            using Process currentProcess = Process.GetCurrentProcess();
             return Token.GenerateWithCert(currentProcess.Id.ToString(), currentProcess.MainModule.FileName);
         }
     }
