@@ -57,40 +57,34 @@ namespace CrtImplementationDetails
         {
             // Null Message, InnerException or NestedException become empty strings, so formatting
             // never meets a null.
-            object[] array = new object[4];
-            Type type = GetType();
-            array[0] = type;
-            string arg;
+            string message;
             if (Message != null)
             {
-                arg = Message;
+                message = Message;
             }
             else
             {
-                arg = string.Empty;
+                message = string.Empty;
             }
-            array[1] = arg;
-            string arg2;
+            string primaryText;
             if (InnerException != null)
             {
-                arg2 = InnerException.ToString();
+                primaryText = InnerException.ToString();
             }
             else
             {
-                arg2 = string.Empty;
+                primaryText = string.Empty;
             }
-            array[2] = arg2;
-            string arg3;
+            string nestedText;
             if (NestedException != null)
             {
-                arg3 = NestedException.ToString();
+                nestedText = NestedException.ToString();
             }
             else
             {
-                arg3 = string.Empty;
+                nestedText = string.Empty;
             }
-            array[3] = arg3;
-            string result = string.Format("\n{0}: {1}\n--- Start of primary exception ---\n{2}\n--- End of primary exception ---\n\n--- Start of nested exception ---\n{3}\n--- End of nested exception ---\n", array);
+            string result = string.Format(formatString, GetType(), message, primaryText, nestedText);
             GC.KeepAlive(this);
             return result;
         }
@@ -102,8 +96,7 @@ namespace CrtImplementationDetails
             // extra entry.
             base.GetObjectData(info, context);
 
-            Exception value = NestedException;
-            info.AddValue("NestedException", value, typeof(Exception));
+            info.AddValue("NestedException", NestedException, typeof(Exception));
             GC.KeepAlive(this);
         }
 
