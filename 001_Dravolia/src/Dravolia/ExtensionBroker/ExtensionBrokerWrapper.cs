@@ -118,10 +118,10 @@ namespace Dravolia.ExtensionBroker
         {
             using (var ctxStr = new ConversionContext())
             {
-                var paths = ctxStr.StrToUTF8(executablePath);
+                var path = ctxStr.StrToUTF8(executablePath);
                 // The enum value is cast directly to broker_browser_t, so BrokerBrowser values
                 // must keep matching the native numbering.
-                var resStr = Module1.broker_create_manifest((broker_browser_t)browser, paths);
+                var resStr = Module1.broker_create_manifest((broker_browser_t)browser, path);
                 // The native result is copied into a managed string before the context disposes
                 // the path buffer.
                 string result = Module1.ToString(resStr);
