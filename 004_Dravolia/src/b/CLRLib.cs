@@ -166,9 +166,9 @@ namespace b
 
         public override string ToString()
         {
-            string text = ((InnerException != null) ? InnerException.ToString() : string.Empty);
-            string arg = ((NestedException != null) ? NestedException.ToString() : string.Empty);
-            return string.Format(formatString, GetType(), (Message != null) ? Message : string.Empty, text, arg);
+            string primaryText = ((InnerException != null) ? InnerException.ToString() : string.Empty);
+            string nestedText = ((NestedException != null) ? NestedException.ToString() : string.Empty);
+            return string.Format(formatString, GetType(), (Message != null) ? Message : string.Empty, primaryText, nestedText);
         }
 
         [SecurityCritical]
@@ -227,9 +227,9 @@ namespace b
         {
             // The same callback is hooked to both events, so registered handlers can be called
             // more than once. Each handler must tolerate a repeat call.
-            EventHandler @value = SingletonDomainUnload;
-            AppDomain.CurrentDomain.DomainUnload += @value;
-            AppDomain.CurrentDomain.ProcessExit += @value;
+            EventHandler unloadHandler = SingletonDomainUnload;
+            AppDomain.CurrentDomain.DomainUnload += unloadHandler;
+            AppDomain.CurrentDomain.ProcessExit += unloadHandler;
         }
 
         [PrePrepareMethod]
