@@ -165,7 +165,7 @@ internal partial class Module1
 
     internal static void ThrowNestedModuleLoadException(Exception innerException, Exception nestedException)
     {
-        throw new ModuleLoadExceptionHandlerException("A nested exception occurred after the primary exception that caused the C++ module to fail to load.\n", innerException, nestedException);
+        throw new ModuleLoadExceptionHandlerException(ModuleLoadException.Nested, innerException, nestedException);
     }
 
     internal static void ThrowModuleLoadException(string errorMessage)
@@ -431,7 +431,7 @@ internal partial class Module1
     {
         if (appDomainHandle != null)
         {
-            return (ValueType)GCHandle.FromIntPtr(new IntPtr(appDomainHandle));
+            return GCHandle.FromIntPtr(new IntPtr(appDomainHandle));
         }
         return null;
     }
@@ -526,8 +526,7 @@ internal partial class Module1
 
     internal static System.ModuleHandle GetThisModuleHandle()
     {
-        System.Type typeFromHandle = typeof(ThisModule);
-        return typeFromHandle.Module.ModuleHandle;
+        return typeof(ThisModule).Module.ModuleHandle;
     }
 
     [SecurityCritical]
