@@ -151,16 +151,16 @@ internal partial class Module1
     /// </summary>
     internal unsafe static analytics_dlp_policies_t* ToNativeDlpPolicies(ConversionContext context, System.Collections.Generic.IEnumerable<DlpPolicy> policies)
     {
-        analytics_dlp_policies_t* ptr = analytics_dlp_policies_new();
+        analytics_dlp_policies_t* nativePolicies = analytics_dlp_policies_new();
         using System.Collections.Generic.IEnumerator<DlpPolicy> enumerator = policies.GetEnumerator();
         while (enumerator.MoveNext())
         {
             // Converted data may point into buffers owned by context, so the context must outlive
             // any use of the list.
             analytics_dlp_policy_t element = ao(context, enumerator.Current);
-            analytics_dlp_policies_push_back(ptr, element);
+            analytics_dlp_policies_push_back(nativePolicies, element);
         }
-        return ptr;
+        return nativePolicies;
     }
 
     internal static void ThrowNestedModuleLoadException(Exception innerException, Exception nestedException)
@@ -305,9 +305,9 @@ internal partial class Module1
         {
             // o counts live initializations. Only the caller that brings it to zero runs the final
             // teardown (bu).
-            bool flag = Interlocked.Decrement(ref o) == 0;
+            bool lastInitialization = Interlocked.Decrement(ref o) == 0;
             RunAppExitCallbacks();
-            if (flag)
+            if (lastInitialization)
             {
                 bu();
             }
@@ -320,9 +320,9 @@ internal partial class Module1
     {
         try
         {
-            bool flag = Interlocked.Decrement(ref o) == 0;
+            bool lastInitialization = Interlocked.Decrement(ref o) == 0;
             RunAppExitCallbacks();
-            if (flag)
+            if (lastInitialization)
             {
                 bu();
             }
@@ -494,21 +494,21 @@ internal partial class Module1
     [SecurityCritical]
     internal unsafe static int _initatexit_m()
     {
-        int num = 0;
+        int result = 0;
         if (AcquireAppDomain() == true)
         {
             // 256 bytes holds 32 eight-byte function pointers, hence the size of 32. Begin equals
             // end, which means the list is empty.
-            IntPtr intPtr = Marshal.AllocHGlobal(256);
+            IntPtr exitList = Marshal.AllocHGlobal(256);
             // The pointer is stored encoded and must be passed through DecodePointer before use.
-            ag = (delegate*<void>*)EncodePointer(intPtr.ToPointer());
+            ag = (delegate*<void>*)EncodePointer(exitList.ToPointer());
             ak = ag;
             aj = 32uL;
-            num = 1;
+            result = 1;
         }
         // Returns 0 if no app-domain object could be acquired. The app-domain variant below always
         // returns 1.
-        return num;
+        return result;
     }
 
     [SecurityCritical]
@@ -516,8 +516,8 @@ internal partial class Module1
     {
         if (AcquireAppDomain() == true)
         {
-            IntPtr intPtr = Marshal.AllocHGlobal(256);
-            __onexitbegin_app_domain = (delegate*<void>*)EncodePointer(intPtr.ToPointer());
+            IntPtr exitList = Marshal.AllocHGlobal(256);
+            __onexitbegin_app_domain = (delegate*<void>*)EncodePointer(exitList.ToPointer());
             __onexitend_app_domain = __onexitbegin_app_domain;
             __exit_list_size_app_domain = 32uL;
         }
