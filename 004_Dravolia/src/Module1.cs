@@ -157,7 +157,7 @@ internal partial class Module1
         {
             // Converted data may point into buffers owned by context, so the context must outlive
             // any use of the list.
-            analytics_dlp_policy_t element = ao(context, enumerator.Current);
+            analytics_dlp_policy_t element = ToNativeDlpPolicy(context, enumerator.Current);
             analytics_dlp_policies_push_back(nativePolicies, element);
         }
         return nativePolicies;
@@ -303,9 +303,9 @@ internal partial class Module1
         // ProcessExit deliver the event.
         if (appDomainInitialized != 0 && Interlocked.Exchange(ref domainUnloadStarted, 1) == 0)
         {
-            // o counts live initializations. Only the caller that brings it to zero runs the final
-            // teardown (bu).
-            bool lastInitialization = Interlocked.Decrement(ref o) == 0;
+            // initializationCount counts live initializations. Only the caller that brings it to zero
+            // runs the final teardown (bu).
+            bool lastInitialization = Interlocked.Decrement(ref initializationCount) == 0;
             RunAppExitCallbacks();
             if (lastInitialization)
             {
@@ -320,7 +320,7 @@ internal partial class Module1
     {
         try
         {
-            bool lastInitialization = Interlocked.Decrement(ref o) == 0;
+            bool lastInitialization = Interlocked.Decrement(ref initializationCount) == 0;
             RunAppExitCallbacks();
             if (lastInitialization)
             {
@@ -371,7 +371,7 @@ internal partial class Module1
             {
                 // The increment sits in a finally block, so it cannot be cut off halfway. acquired
                 // then records that the count must be undone on failure.
-                Interlocked.Increment(ref o);
+                Interlocked.Increment(ref initializationCount);
                 acquired = true;
             }
             br(support);
@@ -440,13 +440,13 @@ internal partial class Module1
     internal static unsafe void SetAppDomainObject(object value)
     {
         appDomainHandle = null;
-        ch(value);
+        StoreAppDomainObject(value);
     }
 
     [SecurityCritical]
     internal static bool HasAppDomainObject()
     {
-        if (ci() == null)
+        if (GetAppDomainObject() == null)
         {
             return false;
         }
@@ -469,12 +469,12 @@ internal partial class Module1
     [SecurityCritical]
     internal static void ReleaseAppDomainReference()
     {
-        // When the count reaches zero the object is dropped (cj). The counts must stay balanced
-        // with AddAppDomainReference.
+        // When the count reaches zero the object is dropped (ClearAppDomainObject). The counts must
+        // stay balanced with AddAppDomainReference.
         appDomainReferenceCount--;
         if (appDomainReferenceCount == 0)
         {
-            cj();
+            ClearAppDomainObject();
         }
     }
 
@@ -501,9 +501,9 @@ internal partial class Module1
             // end, which means the list is empty.
             IntPtr exitList = Marshal.AllocHGlobal(256);
             // The pointer is stored encoded and must be passed through DecodePointer before use.
-            ag = (delegate*<void>*)EncodePointer(exitList.ToPointer());
-            ak = ag;
-            aj = 32uL;
+            __onexitbegin_m = (delegate*<void>*)EncodePointer(exitList.ToPointer());
+            __onexitend_m = __onexitbegin_m;
+            __exit_list_size_m = 32uL;
             result = 1;
         }
         // Returns 0 if no app-domain object could be acquired. The app-domain variant below always
