@@ -71,9 +71,9 @@ namespace CydaVio
         /// With true, the release goes through the guarded path and happens at most once; with
         /// false, it frees the blocks directly, with no check on the disposed flag.
         /// </summary>
-        protected virtual void Dispose([MarshalAs(UnmanagedType.U1)] bool A_0)
+        protected virtual void Dispose([MarshalAs(UnmanagedType.U1)] bool disposing)
         {
-            if (!A_0)
+            if (!disposing)
             {
                 this.Releases();
             }

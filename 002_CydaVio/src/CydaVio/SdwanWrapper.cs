@@ -82,9 +82,9 @@ public partial class SdwanWrapper : IClient
 		Log.Debug("Request to stop the SDWAN loop.", Array.Empty<object>());
 		if (@base != null)
 		{
-			sdwan_logout_type_t logoutType2 = logoutType.ToSdwanLogoutTypeValue();
+			sdwan_logout_type_t nativeLogoutType = logoutType.ToSdwanLogoutTypeValue();
 			// Passes 3 as the final argument on every stop request.
-			Module1.sdwan_events_loop_stop(@base, logoutType2, 3u);
+			Module1.sdwan_events_loop_stop(@base, nativeLogoutType, 3u);
 			Log.Debug("SDWAN is requested to stop.", Array.Empty<object>());
 		}
 		GC.KeepAlive(this);
@@ -102,35 +102,35 @@ public partial class SdwanWrapper : IClient
 			return null;
 		}
 		// The ANSI copy of the key is freed on every path out of this method.
-		sbyte* ptr = (sbyte*)(void*)Marshal.StringToHGlobalAnsi(propertyKey);
-		int num = Module1.sdwan_property_get_string(@base, ptr, null, 0);
-		if (num == 0)
+		sbyte* nativeKey = (sbyte*)(void*)Marshal.StringToHGlobalAnsi(propertyKey);
+		int length = Module1.sdwan_property_get_string(@base, nativeKey, null, 0);
+		if (length == 0)
 		{
-			Marshal.FreeHGlobal((IntPtr)ptr);
+			Marshal.FreeHGlobal((IntPtr)nativeKey);
 			Log.Error("SDWAN property key {0} is missing", new object[1] { propertyKey });
 			GC.KeepAlive(this);
 			return null;
 		}
-		if (num < 0)
+		if (length < 0)
 		{
-			Marshal.FreeHGlobal((IntPtr)ptr);
-			Log.Error("Failed to read sdwan property {0} with error code", new object[2] { propertyKey, num });
+			Marshal.FreeHGlobal((IntPtr)nativeKey);
+			Log.Error("Failed to read sdwan property {0} with error code", new object[2] { propertyKey, length });
 			GC.KeepAlive(this);
 			return null;
 		}
 		// The buffer size is the length the engine reported, e.g. 12 bytes when the first call
 		// returns 12.
-		sbyte* ptr2 = (sbyte*)Module1.fb((ulong)num);
-		if (Module1.sdwan_property_get_string(@base, ptr, ptr2, num) <= 0)
+		sbyte* buffer = (sbyte*)Module1.fb((ulong)length);
+		if (Module1.sdwan_property_get_string(@base, nativeKey, buffer, length) <= 0)
 		{
-			Marshal.FreeHGlobal((IntPtr)ptr);
-			Module1.fc(ptr2);
+			Marshal.FreeHGlobal((IntPtr)nativeKey);
+			Module1.fc(buffer);
 			GC.KeepAlive(this);
 			return null;
 		}
-		Marshal.FreeHGlobal((IntPtr)ptr);
-		string result = Module1.ch(ptr2);
-		Module1.fc(ptr2);
+		Marshal.FreeHGlobal((IntPtr)nativeKey);
+		string result = Module1.ch(buffer);
+		Module1.fc(buffer);
 		GC.KeepAlive(this);
 		return result;
 	}
@@ -138,11 +138,11 @@ public partial class SdwanWrapper : IClient
 	[return: MarshalAs(UnmanagedType.U1)]
 	public virtual unsafe bool StartAuth(string authFlowId, string resourceId)
 	{
-		sbyte* ptr = (sbyte*)(void*)Marshal.StringToHGlobalAnsi(authFlowId);
-		sbyte* ptr2 = (sbyte*)(void*)Marshal.StringToHGlobalAnsi(resourceId);
-		int result = Module1.sdwan_start_auth(@base, ptr, ptr2);
-		Marshal.FreeHGlobal((IntPtr)ptr);
-		Marshal.FreeHGlobal((IntPtr)ptr2);
+		sbyte* nativeAuthFlowId = (sbyte*)(void*)Marshal.StringToHGlobalAnsi(authFlowId);
+		sbyte* nativeResourceId = (sbyte*)(void*)Marshal.StringToHGlobalAnsi(resourceId);
+		int result = Module1.sdwan_start_auth(@base, nativeAuthFlowId, nativeResourceId);
+		Marshal.FreeHGlobal((IntPtr)nativeAuthFlowId);
+		Marshal.FreeHGlobal((IntPtr)nativeResourceId);
 		GC.KeepAlive(this);
 		return ((byte)((result == 0) ? 1u : 0u) & 1) != 0;
 	}
@@ -150,9 +150,9 @@ public partial class SdwanWrapper : IClient
 	[return: MarshalAs(UnmanagedType.U1)]
 	public virtual unsafe bool SetResourceFavoriteState(string resourceId, [MarshalAs(UnmanagedType.U1)] bool isFavorite)
 	{
-		sbyte* ptr = (sbyte*)(void*)Marshal.StringToHGlobalAnsi(resourceId);
-		int result = Module1.sdwan_resource_set_favorite(@base, ptr, isFavorite);
-		Marshal.FreeHGlobal((IntPtr)ptr);
+		sbyte* nativeResourceId = (sbyte*)(void*)Marshal.StringToHGlobalAnsi(resourceId);
+		int result = Module1.sdwan_resource_set_favorite(@base, nativeResourceId, isFavorite);
+		Marshal.FreeHGlobal((IntPtr)nativeResourceId);
 		GC.KeepAlive(this);
 		return ((byte)((result == 0) ? 1u : 0u) & 1) != 0;
 	}
@@ -160,8 +160,8 @@ public partial class SdwanWrapper : IClient
 	[return: MarshalAs(UnmanagedType.U1)]
 	public virtual unsafe bool SetMachineKey(string machineKeyString)
 	{
-		sbyte* ptr = (sbyte*)(void*)Marshal.StringToHGlobalAnsi(machineKeyString);
-		int result = Module1.sdwan_set_machine_key(@base, ptr);
+		sbyte* nativeMachineKey = (sbyte*)(void*)Marshal.StringToHGlobalAnsi(machineKeyString);
+		int result = Module1.sdwan_set_machine_key(@base, nativeMachineKey);
 		GC.KeepAlive(this);
 		return ((byte)((result == 0) ? 1u : 0u) & 1) != 0;
 	}
@@ -172,12 +172,12 @@ public partial class SdwanWrapper : IClient
 	/// </summary>
 	public virtual unsafe int SetFullTunnelMode(string remoteNetworkId, [MarshalAs(UnmanagedType.U1)] bool isEnabled, TimeSpan duration)
 	{
-		sbyte* ptr = (sbyte*)(void*)Marshal.StringToHGlobalAnsi(remoteNetworkId);
+		sbyte* nativeRemoteNetworkId = (sbyte*)(void*)Marshal.StringToHGlobalAnsi(remoteNetworkId);
 		long durationSecs = (long)duration.TotalSeconds;
-		sdwan_full_tunnel_err_type val = Module1.sdwan_set_full_tunnel_mode(@base, ptr, isEnabled, durationSecs);
-		Marshal.FreeHGlobal((IntPtr)ptr);
+		sdwan_full_tunnel_err_type error = Module1.sdwan_set_full_tunnel_mode(@base, nativeRemoteNetworkId, isEnabled, durationSecs);
+		Marshal.FreeHGlobal((IntPtr)nativeRemoteNetworkId);
 		GC.KeepAlive(this);
-		return (int)val;
+		return (int)error;
 	}
 
 	/// <summary>
@@ -189,9 +189,9 @@ public partial class SdwanWrapper : IClient
 	{
 		sdwan_option_t nativeOption = option.ToNativeSdwanOption();
 		long nativeValue = option.ToNativeSdwanOptionValue(value);
-		int num = Module1.sdwan_set_option(@base, nativeOption, nativeValue);
+		int result = Module1.sdwan_set_option(@base, nativeOption, nativeValue);
 		GC.KeepAlive(this);
-		return ((byte)((num == 0) ? 1u : 0u) & 1) != 0;
+		return ((byte)((result == 0) ? 1u : 0u) & 1) != 0;
 	}
 
 	/// <summary>
@@ -236,9 +236,9 @@ public partial class SdwanWrapper : IClient
 	/// <summary>
 	/// Only explicit disposal cleans up the packet manager; Dispose(false) does nothing.
 	/// </summary>
-	protected virtual void Dispose([MarshalAs(UnmanagedType.U1)] bool A_0)
+	protected virtual void Dispose([MarshalAs(UnmanagedType.U1)] bool disposing)
 	{
-		if (A_0)
+		if (disposing)
 		{
 			Module1.PktMgr_Cleanup(deviceType);
 			GC.KeepAlive(this);

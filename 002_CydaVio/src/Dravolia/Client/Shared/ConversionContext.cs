@@ -41,9 +41,9 @@ namespace Dravolia.Client.Shared
 		/// A true argument frees once and sets the flag; a false argument frees without checking or
 		/// setting it, so entries could be freed twice.
 		/// </summary>
-		protected virtual void Dispose([MarshalAs(UnmanagedType.U1)] bool A_0)
+		protected virtual void Dispose([MarshalAs(UnmanagedType.U1)] bool disposing)
 		{
-			if (A_0)
+			if (disposing)
 			{
 				if (!m_isDisposed)
 				{
