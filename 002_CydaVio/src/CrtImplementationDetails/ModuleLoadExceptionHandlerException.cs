@@ -37,9 +37,7 @@ internal class ModuleLoadExceptionHandlerException : ModuleLoadException
 	protected ModuleLoadExceptionHandlerException(SerializationInfo info, StreamingContext context)
 		: base(info, context)
 	{
-		string name = "NestedException";
-		Type typeFromHandle = typeof(Exception);
-		NestedException = (Exception)info.GetValue(name, typeFromHandle);
+		NestedException = (Exception)info.GetValue("NestedException", typeof(Exception));
 		GC.KeepAlive(this);
 	}
 
@@ -54,15 +52,9 @@ internal class ModuleLoadExceptionHandlerException : ModuleLoadException
 		// Missing parts are replaced with empty strings, so formatting never sees null.
 		string inner = (InnerException != null) ? InnerException.ToString() : string.Empty;
 		string nestedText = (NestedException != null) ? NestedException.ToString() : string.Empty;
-		object[] array = new object[4];
-		Type type = GetType();
-		array[0] = type;
-		array[1] = Message ?? string.Empty;
-		array[2] = inner ?? string.Empty;
-		array[3] = nestedText ?? string.Empty;
-		string text2 = string.Format(formatString, array);
+		string result = string.Format(formatString, GetType(), Message ?? string.Empty, inner ?? string.Empty, nestedText ?? string.Empty);
 		GC.KeepAlive(this);
-		return text2;
+		return result;
 	}
 
 	/// <summary>
@@ -72,10 +64,7 @@ internal class ModuleLoadExceptionHandlerException : ModuleLoadException
 	public override void GetObjectData(SerializationInfo info, StreamingContext context)
 	{
 		base.GetObjectData(info, context);
-		Type typeFromHandle = typeof(Exception);
-		string name = "NestedException";
-		Exception nestedException = NestedException;
-		info.AddValue(name, (object)nestedException, typeFromHandle);
+		info.AddValue("NestedException", NestedException, typeof(Exception));
 		GC.KeepAlive(this);
 	}
 }

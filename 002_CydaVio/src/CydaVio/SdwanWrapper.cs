@@ -61,11 +61,10 @@ public partial class SdwanWrapper : IClient
 	public unsafe SdwanWrapper(TunDriverType tunDriver, Func<bool> runningStateCheck)
 	{
 		@base = null;
-		Log.Info("Set network interface driver: {0}", new object[1] { tunDriver });
+		Log.Info("Set network interface driver: {0}", tunDriver);
 		shouldContinueRunning = runningStateCheck;
 		// WINTUN maps to device type 2 and every other driver to 1.
-		_PktDeviceType val = (_PktDeviceType)((tunDriver == TunDriverType.WINTUN) ? 2 : 1);
-		deviceType = val;
+		deviceType = (_PktDeviceType)((tunDriver == TunDriverType.WINTUN) ? 2 : 1);
 	}
 
 	private void CleanupPacketManager()
@@ -79,13 +78,13 @@ public partial class SdwanWrapper : IClient
 	/// </summary>
 	public virtual unsafe void Stop(SdwanLogoutType logoutType)
 	{
-		Log.Debug("Request to stop the SDWAN loop.", Array.Empty<object>());
+		Log.Debug("Request to stop the SDWAN loop.");
 		if (@base != null)
 		{
 			sdwan_logout_type_t nativeLogoutType = logoutType.ToSdwanLogoutTypeValue();
 			// Passes 3 as the final argument on every stop request.
 			Module1.sdwan_events_loop_stop(@base, nativeLogoutType, 3u);
-			Log.Debug("SDWAN is requested to stop.", Array.Empty<object>());
+			Log.Debug("SDWAN is requested to stop.");
 		}
 		GC.KeepAlive(this);
 	}
@@ -102,19 +101,19 @@ public partial class SdwanWrapper : IClient
 			return null;
 		}
 		// The ANSI copy of the key is freed on every path out of this method.
-		sbyte* nativeKey = (sbyte*)(void*)Marshal.StringToHGlobalAnsi(propertyKey);
+		sbyte* nativeKey = (sbyte*)Marshal.StringToHGlobalAnsi(propertyKey);
 		int length = Module1.sdwan_property_get_string(@base, nativeKey, null, 0);
 		if (length == 0)
 		{
 			Marshal.FreeHGlobal((IntPtr)nativeKey);
-			Log.Error("SDWAN property key {0} is missing", new object[1] { propertyKey });
+			Log.Error("SDWAN property key {0} is missing", propertyKey);
 			GC.KeepAlive(this);
 			return null;
 		}
 		if (length < 0)
 		{
 			Marshal.FreeHGlobal((IntPtr)nativeKey);
-			Log.Error("Failed to read sdwan property {0} with error code", new object[2] { propertyKey, length });
+			Log.Error("Failed to read sdwan property {0} with error code", propertyKey, length);
 			GC.KeepAlive(this);
 			return null;
 		}
@@ -138,32 +137,32 @@ public partial class SdwanWrapper : IClient
 	[return: MarshalAs(UnmanagedType.U1)]
 	public virtual unsafe bool StartAuth(string authFlowId, string resourceId)
 	{
-		sbyte* nativeAuthFlowId = (sbyte*)(void*)Marshal.StringToHGlobalAnsi(authFlowId);
-		sbyte* nativeResourceId = (sbyte*)(void*)Marshal.StringToHGlobalAnsi(resourceId);
+		sbyte* nativeAuthFlowId = (sbyte*)Marshal.StringToHGlobalAnsi(authFlowId);
+		sbyte* nativeResourceId = (sbyte*)Marshal.StringToHGlobalAnsi(resourceId);
 		int result = Module1.sdwan_start_auth(@base, nativeAuthFlowId, nativeResourceId);
 		Marshal.FreeHGlobal((IntPtr)nativeAuthFlowId);
 		Marshal.FreeHGlobal((IntPtr)nativeResourceId);
 		GC.KeepAlive(this);
-		return ((byte)((result == 0) ? 1u : 0u) & 1) != 0;
+		return result == 0;
 	}
 
 	[return: MarshalAs(UnmanagedType.U1)]
 	public virtual unsafe bool SetResourceFavoriteState(string resourceId, [MarshalAs(UnmanagedType.U1)] bool isFavorite)
 	{
-		sbyte* nativeResourceId = (sbyte*)(void*)Marshal.StringToHGlobalAnsi(resourceId);
+		sbyte* nativeResourceId = (sbyte*)Marshal.StringToHGlobalAnsi(resourceId);
 		int result = Module1.sdwan_resource_set_favorite(@base, nativeResourceId, isFavorite);
 		Marshal.FreeHGlobal((IntPtr)nativeResourceId);
 		GC.KeepAlive(this);
-		return ((byte)((result == 0) ? 1u : 0u) & 1) != 0;
+		return result == 0;
 	}
 
 	[return: MarshalAs(UnmanagedType.U1)]
 	public virtual unsafe bool SetMachineKey(string machineKeyString)
 	{
-		sbyte* nativeMachineKey = (sbyte*)(void*)Marshal.StringToHGlobalAnsi(machineKeyString);
+		sbyte* nativeMachineKey = (sbyte*)Marshal.StringToHGlobalAnsi(machineKeyString);
 		int result = Module1.sdwan_set_machine_key(@base, nativeMachineKey);
 		GC.KeepAlive(this);
-		return ((byte)((result == 0) ? 1u : 0u) & 1) != 0;
+		return result == 0;
 	}
 
 	/// <summary>
@@ -172,7 +171,7 @@ public partial class SdwanWrapper : IClient
 	/// </summary>
 	public virtual unsafe int SetFullTunnelMode(string remoteNetworkId, [MarshalAs(UnmanagedType.U1)] bool isEnabled, TimeSpan duration)
 	{
-		sbyte* nativeRemoteNetworkId = (sbyte*)(void*)Marshal.StringToHGlobalAnsi(remoteNetworkId);
+		sbyte* nativeRemoteNetworkId = (sbyte*)Marshal.StringToHGlobalAnsi(remoteNetworkId);
 		long durationSecs = (long)duration.TotalSeconds;
 		sdwan_full_tunnel_err_type error = Module1.sdwan_set_full_tunnel_mode(@base, nativeRemoteNetworkId, isEnabled, durationSecs);
 		Marshal.FreeHGlobal((IntPtr)nativeRemoteNetworkId);
@@ -191,7 +190,7 @@ public partial class SdwanWrapper : IClient
 		long nativeValue = option.ToNativeSdwanOptionValue(value);
 		int result = Module1.sdwan_set_option(@base, nativeOption, nativeValue);
 		GC.KeepAlive(this);
-		return ((byte)((result == 0) ? 1u : 0u) & 1) != 0;
+		return result == 0;
 	}
 
 	/// <summary>
@@ -208,7 +207,7 @@ public partial class SdwanWrapper : IClient
 	/// </summary>
 	private unsafe void Cleanup(netdev_t* netdev, [MarshalAs(UnmanagedType.U1)] bool tunneled, [MarshalAs(UnmanagedType.U1)] bool wsa_initialized)
 	{
-		Log.Info("Cleanup the interface.", Array.Empty<object>());
+		Log.Info("Cleanup the interface.");
 		dnsHandler = null;
 		if (@base != null)
 		{
@@ -217,7 +216,7 @@ public partial class SdwanWrapper : IClient
 		}
 		if (netdev != null && tunneled)
 		{
-			UpdateRouting(netdev, (sdwan_network_config_t*)null, false, (string)null);
+			UpdateRouting(netdev, null, false, null);
 			Module1.netdev_stop_tunneling(netdev);
 		}
 		// The exchange reads and clears tunError atomically, so the packet manager cleanup here
