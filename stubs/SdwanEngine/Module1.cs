@@ -22,13 +22,13 @@ public static unsafe class Module1
     public static sdwan_base* sdwan_new(sbyte* config, sdwan_event_fn callback)
     {
         var handle = (IntPtr)Interlocked.Increment(ref lastHandle);
-        engines[handle] = new Engine(JObject.Parse(ch(config)), callback);
+        engines[handle] = new Engine(JObject.Parse(ToString(config)), callback);
         return (sdwan_base*)handle;
     }
 
     public static void sdwan_free(sdwan_base* @base) => engines.TryRemove((IntPtr)@base, out _);
 
-    public static int sdwan_set_device_info(sdwan_base* @base, sbyte* deviceInfo) => Set(@base, "device:info", ch(deviceInfo));
+    public static int sdwan_set_device_info(sdwan_base* @base, sbyte* deviceInfo) => Set(@base, "device:info", ToString(deviceInfo));
 
     /// <summary>
     /// Blocks until sdwan_events_loop_stop.
@@ -56,7 +56,7 @@ public static unsafe class Module1
             return -1;
         }
 
-        if (!engine.Properties.TryGetValue(ch(key), out var value) || value == null)
+        if (!engine.Properties.TryGetValue(ToString(key), out var value) || value == null)
         {
             return 0;
         }
@@ -76,22 +76,22 @@ public static unsafe class Module1
         return bytes.Length;
     }
 
-    public static int sdwan_start_auth(sdwan_base* @base, sbyte* authFlowId, sbyte* resourceId) => Set(@base, "auth:" + ch(authFlowId), ch(resourceId));
+    public static int sdwan_start_auth(sdwan_base* @base, sbyte* authFlowId, sbyte* resourceId) => Set(@base, "auth:" + ToString(authFlowId), ToString(resourceId));
 
-    public static int sdwan_resource_set_favorite(sdwan_base* @base, sbyte* resourceId, bool isFavorite) => Set(@base, "favorite:" + ch(resourceId), isFavorite ? "1" : "0");
+    public static int sdwan_resource_set_favorite(sdwan_base* @base, sbyte* resourceId, bool isFavorite) => Set(@base, "favorite:" + ToString(resourceId), isFavorite ? "1" : "0");
 
-    public static int sdwan_set_machine_key(sdwan_base* @base, sbyte* machineKey) => Set(@base, "machine_key", ch(machineKey));
+    public static int sdwan_set_machine_key(sdwan_base* @base, sbyte* machineKey) => Set(@base, "machine_key", ToString(machineKey));
 
     public static sdwan_full_tunnel_err_type sdwan_set_full_tunnel_mode(sdwan_base* @base, sbyte* remoteNetworkId, bool isEnabled, long durationSecs) =>
-        (sdwan_full_tunnel_err_type)Set(@base, "full_tunnel:" + ch(remoteNetworkId), isEnabled ? durationSecs.ToString() : "0");
+        (sdwan_full_tunnel_err_type)Set(@base, "full_tunnel:" + ToString(remoteNetworkId), isEnabled ? durationSecs.ToString() : "0");
 
     public static int sdwan_set_option(sdwan_base* @base, sdwan_option_t option, long value) => Set(@base, "option:" + (int)option, value.ToString());
 
-    public static void* fb(ulong size) => (void*)Marshal.AllocHGlobal((IntPtr)(long)size);
+    public static void* malloc(ulong size) => (void*)Marshal.AllocHGlobal((IntPtr)(long)size);
 
-    public static void fc(sbyte* buffer) => Marshal.FreeHGlobal((IntPtr)buffer);
+    public static void free(sbyte* buffer) => Marshal.FreeHGlobal((IntPtr)buffer);
 
-    public static string ch(sbyte* text) => Marshal.PtrToStringAnsi((IntPtr)text);
+    public static string ToString(sbyte* text) => Marshal.PtrToStringAnsi((IntPtr)text);
 
     public static void netdev_stop_tunneling(void* netdev)
     {

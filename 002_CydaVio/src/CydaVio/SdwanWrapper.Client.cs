@@ -127,19 +127,19 @@ public partial class SdwanWrapper
 					stateChangeDelegate?.Invoke((SdwanState)a);
 					break;
 				case sdwan_event_t.SDWAN_EVENT_LOG:
-					logDelegate?.Invoke((SdwanLogLevel)a, Module1.ch(text));
+					logDelegate?.Invoke((SdwanLogLevel)a, Module1.ToString(text));
 					break;
 				case sdwan_event_t.SDWAN_EVENT_OAUTH_STARTED:
-					oauthStartedDelegate?.Invoke(new OauthArgs(Module1.ch(text), (OauthType)a));
+					oauthStartedDelegate?.Invoke(new OauthArgs(Module1.ToString(text), (OauthType)a));
 					break;
 				case sdwan_event_t.SDWAN_EVENT_OAUTH_FINISHED:
-					oauthFinishedDelegate?.Invoke(new OauthFinishedArgs((OauthType)a, (int)b, Module1.ch(text)));
+					oauthFinishedDelegate?.Invoke(new OauthFinishedArgs((OauthType)a, (int)b, Module1.ToString(text)));
 					break;
 				case sdwan_event_t.SDWAN_EVENT_NOTIFY:
 					notifyDelegate?.Invoke((NotificationType)a, (ulong)b);
 					break;
 				case sdwan_event_t.SDWAN_EVENT_SD_UPDATE:
-					sdUpdateDelegate?.Invoke(Module1.ch(text).FromJson<SDData>());
+					sdUpdateDelegate?.Invoke(Module1.ToString(text).FromJson<SDData>());
 					break;
 			}
 		}

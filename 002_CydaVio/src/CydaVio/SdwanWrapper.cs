@@ -119,17 +119,17 @@ public partial class SdwanWrapper : IClient
 		}
 		// The buffer size is the length the engine reported, e.g. 12 bytes when the first call
 		// returns 12.
-		sbyte* buffer = (sbyte*)Module1.fb((ulong)length);
+		sbyte* buffer = (sbyte*)Module1.malloc((ulong)length);
 		if (Module1.sdwan_property_get_string(@base, nativeKey, buffer, length) <= 0)
 		{
 			Marshal.FreeHGlobal((IntPtr)nativeKey);
-			Module1.fc(buffer);
+			Module1.free(buffer);
 			GC.KeepAlive(this);
 			return null;
 		}
 		Marshal.FreeHGlobal((IntPtr)nativeKey);
-		string result = Module1.ch(buffer);
-		Module1.fc(buffer);
+		string result = Module1.ToString(buffer);
+		Module1.free(buffer);
 		GC.KeepAlive(this);
 		return result;
 	}
@@ -198,7 +198,7 @@ public partial class SdwanWrapper : IClient
 	/// </summary>
 	public static unsafe string GetSdwanVersion()
 	{
-		return Module1.ch(Module1.sdwan_version());
+		return Module1.ToString(Module1.sdwan_version());
 	}
 
 	/// <summary>
