@@ -14,7 +14,7 @@ namespace Dravolia.Client.Windows.Converters
         /// </summary>
         public object Convert(object[] values, Type targetType, object parameter, CultureInfo culture)
         {
-            var ret = Properties.Resources.TrayMenu_OptionalUpdate;
+            var header = Properties.Resources.TrayMenu_OptionalUpdate;
 
             var updateState = (UpdateState) values[0]; 
             // With no update running, the text depends on the action. Any action other than
@@ -25,23 +25,23 @@ namespace Dravolia.Client.Windows.Converters
 
                 if(action == UpdateAction.Optional)
                 {
-                    ret = Properties.Resources.TrayMenu_OptionalUpdate;
+                    header = Properties.Resources.TrayMenu_OptionalUpdate;
                 }
                 if (action == UpdateAction.Mandatory)
                 {                    
-                    ret = Properties.Resources.TrayMenu_RequiredUpdate;
+                    header = Properties.Resources.TrayMenu_RequiredUpdate;
                 }
             }
             else if (updateState == UpdateState.Updating)
             {
-                ret = Properties.Resources.TrayMenu_Updating;
+                header = Properties.Resources.TrayMenu_Updating;
             }
             else 
             {
-                ret = Properties.Resources.TrayMenu_RetryUpdate;
+                header = Properties.Resources.TrayMenu_RetryUpdate;
             }
 
-            return ret;
+            return header;
 
         }
 
