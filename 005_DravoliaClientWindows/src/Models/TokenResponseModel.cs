@@ -25,9 +25,8 @@ namespace Dravolia.Client.Windows.Models
         public string ToJsonString()
         {
             var tokenResponseDataWrapper = new TokenResponseDataWrapper {Data = this};
-            var sendObject = JsonConvert.SerializeObject(tokenResponseDataWrapper, Formatting.None,
+            return JsonConvert.SerializeObject(tokenResponseDataWrapper, Formatting.None,
                 new JsonSerializerSettings {NullValueHandling = NullValueHandling.Ignore});
-            return sendObject;
         }
     }
 }

@@ -13,8 +13,7 @@ namespace Dravolia.Client.Windows.Tray.DynamicTrayMenu.MenuItems
             IsEnabled = false;
             // The tenant is read once when the item is built; the menu is rebuilt to show a
             // change.
-            string connectedAs = string.Format(Dravolia.Client.Windows.Properties.Resources.TrayMenu_Status_Connected, UserSettings.Default.Tenant);
-            Header = connectedAs;
+            Header = string.Format(Dravolia.Client.Windows.Properties.Resources.TrayMenu_Status_Connected, UserSettings.Default.Tenant);
         }
     }
 }
