@@ -14,8 +14,7 @@ namespace Dravolia.Client.Windows.Communication
                 new NetNamedPipeBinding(),
                 new EndpointAddress("net.pipe://localhost/" + endpointName)
             );
-            var pipeProxy = factory.CreateChannel();
-            return pipeProxy;
+            return factory.CreateChannel();
         }
     }
 }

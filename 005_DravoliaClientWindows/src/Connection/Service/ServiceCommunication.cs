@@ -144,14 +144,12 @@ namespace Dravolia.Client.Windows.Connection.Service
 
         public void OnOAuthStarted(string authUrl, OauthType oauthType)
         {
-            var args = new OauthArgs(authUrl, oauthType);
-            OAuthStarted?.Invoke(this, args);
+            OAuthStarted?.Invoke(this, new OauthArgs(authUrl, oauthType));
         }
 
         public void OnOAuthFinished(OauthType oauthType, int errorCode, string errorMessage)
         {
-            var args = new OauthFinishedArgs(oauthType, errorCode, errorMessage);
-            OAuthFinished?.Invoke(this, args);
+            OAuthFinished?.Invoke(this, new OauthFinishedArgs(oauthType, errorCode, errorMessage));
         }
 
         void ICallbackService.Notify(NotificationType notificationType, ulong optional)

@@ -25,9 +25,7 @@ namespace Dravolia.Client.Windows.Connection.Service
             // Throws if the registry key is missing. Returns null if the value is absent or not a
             // string.
             using var key = Registry.LocalMachine.OpenSubKey(Common.PipeService.ServiceInfo.RegistryKey, false);
-            string netPipeEndpointAddress = key.GetValue(ServiceInfo.RegistryValueName) as string;
-
-            return netPipeEndpointAddress;
+            return key.GetValue(ServiceInfo.RegistryValueName) as string;
         }
     }
 
