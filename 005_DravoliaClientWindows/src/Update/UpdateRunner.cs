@@ -136,10 +136,10 @@ namespace Dravolia.Client.Windows.Update
         private string GetVersionToCheck()
         {
             var installerPath = UpdaterPathHelper.InstallerDownloadFile;
-            var currentAppVersion = AppInfo.GetVersion();
+            var versionToCheck = AppInfo.GetVersion();
             if (fileVerifier.TryVerifyFile(UpdaterPathHelper.InstallerDownloadFile))
-                currentAppVersion = System.Diagnostics.FileVersionInfo.GetVersionInfo(installerPath)?.FileVersion;
-            return currentAppVersion;
+                versionToCheck = System.Diagnostics.FileVersionInfo.GetVersionInfo(installerPath)?.FileVersion;
+            return versionToCheck;
         }
 
         //Copy the updater files into the application data folder.

@@ -62,8 +62,8 @@ namespace Dravolia.Client.Windows.ViewModel
             {
                 // The token values come from the query string only; a fragment after '#' is not
                 // read here.
-                NameValueCollection uriObj = HttpUtility.ParseQueryString(uri.Query);
-                this.TokenResponse = uriObj.DeserializeTo<TokenResponseModel>();
+                NameValueCollection query = HttpUtility.ParseQueryString(uri.Query);
+                this.TokenResponse = query.DeserializeTo<TokenResponseModel>();
             }
         }
     }

@@ -10,7 +10,7 @@ namespace Dravolia.Client.Windows.Connection.Service
         /// <summary>
         /// 20 seconds between checks.
         /// </summary>
-        private int checkServiceTimeout = 20 * 1000;
+        private int checkServiceInterval = 20 * 1000;
         private Timer timer;
 
         public ServiceKeepAliveMonitor(ServiceCommunication serviceCommunication)
@@ -19,7 +19,7 @@ namespace Dravolia.Client.Windows.Connection.Service
 
             // One-shot timer re-armed at the end of each tick, so checks never overlap even when a
             // reconnect takes a long time.
-            timer = new Timer(CheckServiceConnectionTimerHandle, null, checkServiceTimeout, Timeout.Infinite);
+            timer = new Timer(CheckServiceConnectionTimerHandle, null, checkServiceInterval, Timeout.Infinite);
         }
 
         private void CheckServiceConnectionTimerHandle(object state)
@@ -34,7 +34,7 @@ namespace Dravolia.Client.Windows.Connection.Service
                 serviceCommunication.TryReconnectServiceComunication();
             }
 
-            timer.Change(checkServiceTimeout, Timeout.Infinite);
+            timer.Change(checkServiceInterval, Timeout.Infinite);
         }
     }
 }
