@@ -39,9 +39,9 @@ namespace Dravolia.Client.Windows.Services
             ErrorStatusChanged?.Invoke(new ErrorServiceEventArgs(){IsErrorStatus = IsErrorStatus, Message = message});
             if (IsErrorStatus)
             {
-                // Each new error restarts a 30-second countdown. A period of -1 ms makes it fire
+                // Each new error restarts a 30-second countdown. An infinite period makes it fire
                 // only once.
-                timer.Change(TimeSpan.FromSeconds(30), TimeSpan.FromMilliseconds(-1));
+                timer.Change(TimeSpan.FromSeconds(30), Timeout.InfiniteTimeSpan);
             }
         }
     }
