@@ -47,8 +47,7 @@ public class Config
 
     public static int GetSdwanLogLevelNumber(bool isDebugEnabled)
     {
-        // Numbers follow SdwanLogLevel: 7 is Debug, 3 is Error.
-        return isDebugEnabled ? 7 : 3;
+        return (int)(isDebugEnabled ? SdwanLogLevel.Debug : SdwanLogLevel.Error);
     }
 
     public static string GetSdwanLogFile()

@@ -27,11 +27,9 @@ namespace Dravolia.Client.Common.Data.Config
         public static int GetSdwanLogLevelNumber(bool isDebugEnabled)
         {
             if (isDebugEnabled) {
-                const int sdwanDebugLogLevelNumber = 7;
-                return sdwanDebugLogLevelNumber;
+                return (int)SdwanLogLevel.Debug;
             } else {
-                const int sdwanErrLogLevelNumber = 3;
-                return sdwanErrLogLevelNumber;
+                return (int)SdwanLogLevel.Err;
             }
         }
 
