@@ -50,7 +50,7 @@ namespace Dravolia.Client.Common.Extensions
             // Both registrations are disposed after the await, so the thread-pool wait is
             // unregistered whichever of signal, timeout or cancel wins.
             using (new ThreadPoolRegistration(handle, timeout, tcs))
-            using ((token).Register(
+            using (token.Register(
                        state => ((TaskCompletionSource<bool>) state).TrySetCanceled(),
                        tcs)) {
 

@@ -227,7 +227,7 @@ namespace Dravolia.Client.Common.Networking
                 // The connected flags are refreshed only when the query returned a connection.
                 connectedNetwork.Connectivity = newConnectivity;
                 connectedNetwork.UpdateConnectivity();
-                if (networkConnection != null!)
+                if (networkConnection != null)
                 {
                     connectedNetwork.IsConnected = networkConnection.IsConnected;
                     connectedNetwork.IsConnectedToInternet = networkConnection.IsConnectedToInternet;
@@ -235,7 +235,7 @@ namespace Dravolia.Client.Common.Networking
 
                 return false;
             }
-            else if (networkConnection != null!)
+            else if (networkConnection != null)
             {
                 var network = networkConnection.GetNetwork();
 

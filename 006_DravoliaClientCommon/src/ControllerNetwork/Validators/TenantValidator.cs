@@ -18,7 +18,7 @@ namespace Dravolia.Client.Common.ControllerNetwork.Validators
                 return false;
             }
             
-            if (!this.regex.IsMatch(tenant.ToString()))
+            if (!this.regex.IsMatch(tenant))
             { 
                 return false;
             }

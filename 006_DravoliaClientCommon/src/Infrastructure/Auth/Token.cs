@@ -28,8 +28,7 @@ namespace Dravolia.Client.Common.Infrastructure.Auth
         {
             // Appends the signing certificate hash as the last part, which ties the token to how
             // this assembly was signed.
-            var parts1 = parts.Concat(new[]{GetCert()}).ToArray();
-            return Generate(parts1);
+            return Generate(parts.Concat(new[]{GetCert()}).ToArray());
         }
 
         private static string GetCert()
