@@ -21,10 +21,10 @@ namespace Dravolia.Client.Common
             // as a second instance and runs no event loop.
             try
             {
-                // result is true only when this call created the event. An existing event with the
+                // createdNew is true only when this call created the event. An existing event with the
                 // same name makes this process a second instance.
-                _autoResetEvent = new EventWaitHandle(false, EventResetMode.AutoReset, instanceId, out bool result);
-                _isOwned = result;
+                _autoResetEvent = new EventWaitHandle(false, EventResetMode.AutoReset, instanceId, out bool createdNew);
+                _isOwned = createdNew;
 
                 if (!_isOwned)
                 {

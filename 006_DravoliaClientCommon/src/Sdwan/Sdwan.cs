@@ -38,11 +38,11 @@ public class Config
         return GetAppSpecialFolder(Path.Combine(AppName, "sdwan"));
     }
 
-    private static string GetAppSpecialFolder(string appName)
+    private static string GetAppSpecialFolder(string subFolder)
     {
         // CreateDirectory returns the existing folder when present, so calling this repeatedly is
         // harmless.
-        return Directory.CreateDirectory(Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), appName)).FullName;
+        return Directory.CreateDirectory(Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), subFolder)).FullName;
     }
 
     public static int GetSdwanLogLevelNumber(bool isDebugEnabled)
@@ -196,14 +196,14 @@ public class SdwanRunner
     /// <summary>
     /// The task fails with the engine's exception; the thread itself ends normally.
     /// </summary>
-    private static Task<T> StartSTATask<TK, T>(Func<TK, T> func, TK a)
+    private static Task<T> StartSTATask<TArg, T>(Func<TArg, T> func, TArg argument)
     {
         var tcs = new TaskCompletionSource<T>();
         var thread = new Thread(() =>
         {
             try
             {
-                tcs.SetResult(func.Invoke(a));
+                tcs.SetResult(func.Invoke(argument));
             }
             catch (Exception e)
             {

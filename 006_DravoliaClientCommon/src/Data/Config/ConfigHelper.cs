@@ -18,8 +18,8 @@ namespace Dravolia.Client.Common.Data.Config
         /// CreateDirectory returns the existing folder unchanged, so this is safe to call on every
         /// access.
         /// </summary>
-        private static string GetAppSpecialFolder(string appName) => Directory.CreateDirectory(
-            Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), appName)).FullName;
+        private static string GetAppSpecialFolder(string subFolder) => Directory.CreateDirectory(
+            Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), subFolder)).FullName;
 
         /// <summary>
         /// Returns 7 when debug is enabled and 3 otherwise.

@@ -54,14 +54,14 @@ namespace Dravolia.Client.Common.PreconnectionChecks.VpnDetection
             {
                 using (var searcher = new ManagementObjectSearcher(new SelectQuery($"SELECT * FROM Win32_NetworkAdapter WHERE NetConnectionStatus = {WmiConnectedState}")))
                 {
-                    foreach (ManagementBaseObject obj in searcher.Get())
+                    foreach (ManagementBaseObject adapter in searcher.Get())
                     {
                         result.Add(new NetworkAdapterWmiInfo()
                         {
-                            Name = obj.Properties["Name"].Value.ToString(),
-                            Description = obj.Properties["Description"].Value.ToString(),
-                            ServiceName = obj.Properties["ServiceName"].Value.ToString(),
-                            NetConnectionStatus = obj.Properties["NetConnectionStatus"].Value.ToString()
+                            Name = adapter.Properties["Name"].Value.ToString(),
+                            Description = adapter.Properties["Description"].Value.ToString(),
+                            ServiceName = adapter.Properties["ServiceName"].Value.ToString(),
+                            NetConnectionStatus = adapter.Properties["NetConnectionStatus"].Value.ToString()
                         });
                     }
                 }
