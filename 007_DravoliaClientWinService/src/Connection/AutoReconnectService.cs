@@ -56,7 +56,7 @@ namespace Dravolia.Client.WinService.Connection
             }
 
             networkChangeManager.NetworksAppeared -= OnAppeared;
-            ((IDisposable)networkChangeManager).Dispose();
+            networkChangeManager.Dispose();
             networkChangeManager = null;
             Log.Debug("AutoReconnectService Stop listening network");
         }
