@@ -14,11 +14,7 @@ using Dravolia.Client.Common.Data;
 using Callbacks = Dravolia.Client.Common.Data.Callback.Callbacks;
 using ConfigData = Dravolia.Client.Common.Data.Config.ConfigData;
 using OauthArgs = Dravolia.Client.Common.Data.Callback.OauthArgs;
-using LogDelegate = Dravolia.Client.Common.Data.Callback.LogDelegate;
-using NotifyDelegate = Dravolia.Client.Common.Data.Callback.NotifyDelegate;
-using SDUpdateDelegate = Dravolia.Client.Common.Data.Callback.SDUpdateDelegate;
 using SdwanLogLevel = Dravolia.Client.Common.Data.Config.SdwanLogLevel;
-using StateChangeDelegate = Dravolia.Client.Common.Data.Callback.StateChangeDelegate;
 
 namespace Dravolia.Client.WinService.Connection
 {
@@ -122,23 +118,15 @@ namespace Dravolia.Client.WinService.Connection
 
 		private Callbacks CreateCallbacks()
 		{
-			StateChangeDelegate stateChangeDelegate = StateChangedHandle;
-			OAuthStartedDelegate oAuthStartedDelegate = OAuthStartedHandle;
-			OAuthFinishedDelegate oAuthFinishedDelegate = OAuthFinishedHandle;
-			LogDelegate logDelegate = LogMessage;
-			NotifyDelegate notifyDelegate = NotifyHandle;
-			SDUpdateDelegate updateSdtDelegate = SDUpdateHandle;
-
-			var callbacks = new Callbacks
+			return new Callbacks
 			{
-				OAuthStartedDelegate = oAuthStartedDelegate,
-				OAuthFinishedDelegate = oAuthFinishedDelegate,
-				StateChangeDelegate = stateChangeDelegate,
-				LogDelegate = logDelegate,
-				NotifyDelegate = notifyDelegate,
-				SDUpdateDelegate = updateSdtDelegate
+				OAuthStartedDelegate = OAuthStartedHandle,
+				OAuthFinishedDelegate = OAuthFinishedHandle,
+				StateChangeDelegate = StateChangedHandle,
+				LogDelegate = LogMessage,
+				NotifyDelegate = NotifyHandle,
+				SDUpdateDelegate = SDUpdateHandle
 			};
-			return callbacks;
 		}
 
 		private void OAuthStartedHandle(OauthArgs args)
