@@ -144,9 +144,9 @@ namespace Dravolia.Client.WinService
                 .WithNotParsed(errors =>
                 {
                     // Distinct removes repeated error texts.
-                    var str = string.Concat(errors.Select(error => $"{error}; ").Distinct());
-                    Log.Error("WinService failed to parse StartOptions. " + str);
-                    throw new ArgumentException(str);
+                    var errorText = string.Concat(errors.Select(error => $"{error}; ").Distinct());
+                    Log.Error("WinService failed to parse StartOptions. " + errorText);
+                    throw new ArgumentException(errorText);
                 });
         }
 

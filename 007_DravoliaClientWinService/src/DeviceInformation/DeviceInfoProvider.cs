@@ -10,7 +10,7 @@ namespace Dravolia.Client.WinService.DeviceInformation
         public DeviceInfo GetDeviceDetails()
         {
             // Username stays null until a client session has applied its identity.
-            var csUsername = Locator.Container.Resolve<IClientContext>()?.Username;
+            var clientUsername = Locator.Container.Resolve<IClientContext>()?.Username;
 
             // The WMI provider is a singleton, resolved from the container on every call.
             var wmiProvider = Locator.Container.Resolve<IWMIDataProvider>();
@@ -25,7 +25,7 @@ namespace Dravolia.Client.WinService.DeviceInformation
                 OsName = "windows",
                 FriendlyName = Environment.MachineName,
                 Hostname = Dns.GetHostName(),
-                Username = csUsername,
+                Username = clientUsername,
                 Manufacturer = deviceModel.Manufacturer,
                 Model = deviceModel.ModelName,
                 SerialNumber = serialNumber,
