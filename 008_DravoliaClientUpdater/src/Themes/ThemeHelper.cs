@@ -14,8 +14,8 @@ namespace Dravolia.Client.Updater.Themes
 
         public static void InitApplicationTheme()
         {
-            var uiColorType = new UISettings().GetColorValue(UIColorType.Background);
-            var source = uiColorType == lightThemeColor ? "/Themes/Light.xaml" : "/Themes/Dark.xaml";
+            var backgroundColor = new UISettings().GetColorValue(UIColorType.Background);
+            var source = backgroundColor == lightThemeColor ? "/Themes/Light.xaml" : "/Themes/Dark.xaml";
 
             // This assumes the theme dictionary is the first merged dictionary, as declared in
             // App.xaml.
